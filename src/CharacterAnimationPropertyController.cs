@@ -262,7 +262,7 @@ public class CharacterAnimationPropertyController : NetworkBehaviour
 
                 // On desktop, only first-person view enables the left arm rig, and the feet are
                 // always off.
-                if (cam != null && cam.viewMode == Fusion.XR.Shared.Desktop.MouseCameraViewMode.FirstPerson)
+                if (cam != null && cam.viewMode == Fusion.XR.Shared.Desktop.CameraViewMode.FPS)
                 {
                     if (rightArmIKRig != null) rightArmIKRig.weight = 0f;
                     if (leftArmIKRig != null) leftArmIKRig.weight = 1f;

@@ -26,7 +26,7 @@ public class SettingsUIToggleController : MonoBehaviour
 
     void Start()
     {
-
+        dropdown.onValueChanged.AddListener(OnDropdownValueChanged);
     }
 
     /// <summary>

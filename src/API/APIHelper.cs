@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using ValteLor;
-using ValteLor.UserData;
+using static ValteLor.UserData;
 using Proyecto26;
 using Thirdweb;
 using UnityEngine;

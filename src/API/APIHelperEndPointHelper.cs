@@ -1,6 +1,6 @@
 using System;
 using ValteLor;
-using ValteLor.UserData;
+using static ValteLor.UserData;
 using Newtonsoft.Json;
 using Proyecto26;
 using UnityEngine;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using ValteLor;
-using ValteLor.UserData;
+using static ValteLor.UserData;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Proyecto26;
@@ -180,8 +180,7 @@ namespace API
             public const string AssetURL =
                 "https://assets-api.example/dev//asset/info?assetName=";
 
-            public static string GetProducts =
-                "https://api.vr-marketplace.example/marketplace/product";
+            public static string GetProducts = $"{ServerUrl}/marketplace/product";
 
             public const string PurchaseExternalURL = "https://vr-marketplace.example/marketplace/item/?id=";
         }

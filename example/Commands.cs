@@ -1,0 +1,56 @@
+using System;
+using System.Globalization;
+using UnityEngine;
+
+namespace Example
+{
+    /// <summary>
+    /// The user's input: each command acts like the player would, then the game runs until it is idle.
+    /// </summary>
+    public static class Commands
+    {
+        /// <summary>Runs one command line; false when the program should quit.</summary>
+        public static bool Run(string line)
+        {
+            string[] parts = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+            if (parts.Length == 0) return true;
+            string argument = parts.Length > 1 ? parts[1] : null;
+            string rest = parts.Length > 2 ? parts[2] : "";
+            try
+            {
+                switch (parts[0].ToLowerInvariant())
+                {
+                    case "quit": return false;
+                    case "click": EngineHost.Click(Find(argument)); break;
+                    case "type": EngineHost.Type(Find(argument), rest); break;
+                    case "key": EngineHost.PressKey(Enum.Parse<KeyCode>(argument, true)); break;
+                    case "drag": EngineHost.Drag(Number(argument), Number(rest)); break;
+                    case "scroll": EngineHost.Scroll(Number(argument)); break;
+                    case "frames": EngineHost.Frame(int.Parse(argument)); return true;
+                    case "wait": EngineHost.Wait(Number(argument)); return true;
+                    case "idle": break;
+                    case "tree": Console.WriteLine(EngineHost.Tree(argument)); return true;
+                    case "join": Peers.Join(argument, rest); break;
+                    case "say": Peers.Say(argument, rest); break;
+                    case "whisper": Peers.Whisper(argument, rest); break;
+                    case "leave": Peers.Leave(argument); break;
+                    case "disconnect": Peers.Disconnect(argument); break;
+                    default: Console.WriteLine($"Unknown command: {parts[0]}"); return true;
+                }
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine($"Command failed: {e.Message}");
+            }
+
+            EngineHost.Frame();
+            EngineHost.RunUntilIdle();
+            return true;
+        }
+
+        static GameObject Find(string path) =>
+            EngineHost.Find(path) ?? throw new ArgumentException($"No object at {path}");
+
+        static float Number(string text) => float.Parse(text, CultureInfo.InvariantCulture);
+    }
+}

@@ -1,0 +1,13 @@
+using System;
+
+public enum Brand
+{
+    Default,
+    SampleBoutique
+}
+
+[Serializable]
+public class BrandData
+{
+    public Brand brand;
+}

@@ -1,0 +1,5 @@
+public enum PlatformController
+{
+    Desktop,
+    VR
+}

@@ -1,0 +1,169 @@
+// Stand-in for Proyecto26's RestClient for Unity (a REST helper): runs each request as a coroutine over the UnityWebRequest stand-in.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+using UnityEngine.Networking;
+
+namespace Proyecto26
+{
+    public class RequestHelper
+    {
+        Dictionary<string, string> headers, parameters;
+        public string Uri { get; set; }
+        public string Method { get; set; }
+        public object Body { get; set; }
+        public string BodyString { get; set; }
+        public byte[] BodyRaw { get; set; }
+        public int? Timeout { get; set; }
+        public string ContentType { get; set; } = "application/json";
+        public int Retries { get; set; }
+        public float RetrySecondsDelay { get; set; }
+        public bool RetryCallbackOnlyOnNetworkErrors { get; set; } = true;
+        public Action<RequestException, int> RetryCallback { get; set; }
+        public bool EnableDebug { get; set; }
+        public bool IgnoreHttpException { get; set; }
+        public DownloadHandler DownloadHandler { get; set; }
+        public UploadHandler UploadHandler { get; set; }
+        public Dictionary<string, string> Headers { get => headers ??= new Dictionary<string, string>(); set => headers = value; }
+        public Dictionary<string, string> Params { get => parameters ??= new Dictionary<string, string>(); set => parameters = value; }
+        public UnityWebRequest Request { get; internal set; }
+        public bool IsAborted { get; private set; }
+        public void Abort() { IsAborted = true; if (Request != null && !Request.isDone) Request.Abort(); }
+    }
+
+    public class ResponseHelper
+    {
+        public UnityWebRequest Request { get; }
+        public long StatusCode { get; }
+        public byte[] Data { get; }
+        public string Text { get; }
+        public string Error { get; }
+        public Dictionary<string, string> Headers { get; }
+        public ResponseHelper(UnityWebRequest request)
+        {
+            Request = request;
+            StatusCode = request.responseCode;
+            Data = request.downloadHandler?.data;
+            try { Text = request.downloadHandler?.text; } catch (NotSupportedException) { }
+            Error = request.error;
+            Headers = request.GetResponseHeaders() ?? new Dictionary<string, string>();
+        }
+        public override string ToString() => Text;
+    }
+
+    public class RequestException : Exception
+    {
+        public bool IsHttpError { get; }
+        public bool IsNetworkError { get; }
+        public long StatusCode { get; }
+        public string ServerMessage { get; }
+        public string Response { get; }
+        public RequestException() { }
+        public RequestException(string message) : base(message) { }
+        public RequestException(string message, bool isHttpError, bool isNetworkError, long statusCode, string response) : base(message)
+        { IsHttpError = isHttpError; IsNetworkError = isNetworkError; StatusCode = statusCode; ServerMessage = response; Response = response; }
+    }
+
+    public class RestClientRunner : MonoBehaviour { }
+
+    public static class RestClient
+    {
+        static RestClientRunner runner;
+        static Dictionary<string, string> defaultHeaders, defaultParams;
+        public static Dictionary<string, string> DefaultRequestHeaders { get => defaultHeaders ??= new Dictionary<string, string>(); set => defaultHeaders = value; }
+        public static Dictionary<string, string> DefaultRequestParams { get => defaultParams ??= new Dictionary<string, string>(); set => defaultParams = value; }
+        public static void ClearDefaultHeaders() => DefaultRequestHeaders.Clear();
+        public static void ClearDefaultParams() => DefaultRequestParams.Clear();
+
+        static RestClientRunner Runner
+        {
+            get
+            {
+                if (runner == null)
+                {
+                    var go = new GameObject("RestClient") { hideFlags = HideFlags.HideAndDontSave };
+                    UnityEngine.Object.DontDestroyOnLoad(go);
+                    runner = go.AddComponent<RestClientRunner>();
+                }
+                return runner;
+            }
+        }
+
+        public static void Request(RequestHelper options, Action<RequestException, ResponseHelper> callback) => Runner.StartCoroutine(Send(options, callback));
+        public static void Get(RequestHelper options, Action<RequestException, ResponseHelper> callback) { options.Method = UnityWebRequest.kHttpVerbGET; Request(options, callback); }
+        public static void Post(RequestHelper options, Action<RequestException, ResponseHelper> callback) { options.Method = UnityWebRequest.kHttpVerbPOST; Request(options, callback); }
+        public static void Put(RequestHelper options, Action<RequestException, ResponseHelper> callback) { options.Method = UnityWebRequest.kHttpVerbPUT; Request(options, callback); }
+        public static void Delete(RequestHelper options, Action<RequestException, ResponseHelper> callback) { options.Method = UnityWebRequest.kHttpVerbDELETE; Request(options, callback); }
+
+        static UnityWebRequest Create(RequestHelper o)
+        {
+            var query = DefaultRequestParams.Concat(o.Params).GroupBy(p => p.Key).Select(g => g.Key + "=" + UnityWebRequest.EscapeURL(g.Last().Value ?? "")).ToList();
+            string uri = o.Uri;
+            if (query.Count > 0) uri += (uri.Contains("?") ? "&" : "?") + string.Join("&", query);
+            var req = new UnityWebRequest(uri, o.Method ?? UnityWebRequest.kHttpVerbGET) { downloadHandler = o.DownloadHandler ?? new DownloadHandlerBuffer() };
+            byte[] body = o.BodyRaw;
+            if (!string.IsNullOrEmpty(o.BodyString)) body = Encoding.UTF8.GetBytes(o.BodyString);
+            else if (body == null && o.Body != null) body = Encoding.UTF8.GetBytes(JsonUtility.ToJson(o.Body));
+            if (o.UploadHandler != null) req.uploadHandler = o.UploadHandler;
+            else if (body != null) req.uploadHandler = new UploadHandlerRaw(body) { contentType = o.ContentType };
+            if (o.Timeout.HasValue) req.timeout = o.Timeout.Value;
+            foreach (var h in DefaultRequestHeaders) req.SetRequestHeader(h.Key, h.Value);
+            foreach (var h in o.Headers) req.SetRequestHeader(h.Key, h.Value ?? "");
+            return req;
+        }
+
+        static RequestException Error(RequestHelper o, UnityWebRequest r)
+        {
+            string text = null;
+            try { text = r.downloadHandler?.text; } catch (NotSupportedException) { }
+            return new RequestException(r.error, r.isHttpError, r.isNetworkError, r.responseCode, text);
+        }
+
+        static void Log(RequestHelper o, object message, bool isError)
+        {
+            if (!o.EnableDebug) return;
+            if (isError) Debug.LogError(message); else Debug.Log(message);
+        }
+
+        static IEnumerator Send(RequestHelper o, Action<RequestException, ResponseHelper> callback)
+        {
+            int retries = 0;
+            while (true)
+            {
+                using (var req = Create(o))
+                {
+                    o.Request = req;
+                    yield return req.SendWebRequest();
+                    var response = new ResponseHelper(req);
+                    bool ok = req.result == UnityWebRequest.Result.Success || (req.isHttpError && o.IgnoreHttpException);
+                    if (ok)
+                    {
+                        string text = response.Text ?? "";
+                        if (text.Length > 300) text = text.Substring(0, 300) + "...";
+                        Log(o, $"RestClient - Response\nUrl: {o.Uri}\nMethod: {req.method}\nStatus: {req.responseCode}\nResponse: {text}", false);
+                        callback?.Invoke(null, response);
+                        yield break;
+                    }
+                    if (!o.IsAborted && retries < o.Retries && (!o.RetryCallbackOnlyOnNetworkErrors || req.isNetworkError))
+                    {
+                        var err = Error(o, req);
+                        EngineHost.BeginWork();
+                        try { yield return new WaitForSeconds(o.RetrySecondsDelay); }
+                        finally { EngineHost.EndWork(); }
+                        retries++;
+                        o.RetryCallback?.Invoke(err, retries);
+                        Log(o, $"RestClient - Retry Request\nUrl: {o.Uri}\nMethod: {req.method}", false);
+                        continue;
+                    }
+                    var final = Error(o, req);
+                    Log(o, final, true);
+                    callback?.Invoke(final, response);
+                    yield break;
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,100 @@
+// Stand-in for the Thirdweb Unity SDK (Thirdweb.Unity, a sign-in service): the manager signs in the account set in AccountEmail, not the real service.
+using System;
+using System.Numerics;
+using System.Threading.Tasks;
+using UnityEngine;
+
+namespace Thirdweb.Unity
+{
+    public class InAppWalletOptions
+    {
+        public string Email, PhoneNumber, JwtOrPayload;
+        public AuthProvider AuthProvider;
+        public InAppWalletOptions(string email = null, string phoneNumber = null, AuthProvider authprovider = AuthProvider.Default, string jwtOrPayload = null)
+        { Email = email; PhoneNumber = phoneNumber; AuthProvider = authprovider; JwtOrPayload = jwtOrPayload; }
+    }
+
+    public class EcosystemWalletOptions
+    {
+        public string EcosystemId, EcosystemPartnerId, Email, PhoneNumber, JwtOrPayload;
+        public AuthProvider AuthProvider;
+        public EcosystemWalletOptions(string ecosystemId = null, string ecosystemPartnerId = null, string email = null, string phoneNumber = null,
+            AuthProvider authprovider = AuthProvider.Default, string jwtOrPayload = null)
+        { EcosystemId = ecosystemId; EcosystemPartnerId = ecosystemPartnerId; Email = email; PhoneNumber = phoneNumber; AuthProvider = authprovider; JwtOrPayload = jwtOrPayload; }
+    }
+
+    public class SmartWalletOptions
+    {
+        public bool SponsorGas;
+        public string FactoryAddress, AccountAddressOverride;
+        public SmartWalletOptions(bool sponsorGas, string factoryAddress = null, string accountAddressOverride = null)
+        { SponsorGas = sponsorGas; FactoryAddress = factoryAddress; AccountAddressOverride = accountAddressOverride; }
+    }
+
+    public class WalletOptions
+    {
+        public WalletProvider Provider;
+        public BigInteger ChainId;
+        public InAppWalletOptions InAppWalletOptions;
+        public EcosystemWalletOptions EcosystemWalletOptions;
+        public SmartWalletOptions SmartWalletOptions;
+        public WalletOptions(WalletProvider provider, BigInteger chainId, InAppWalletOptions inAppWalletOptions = null,
+            EcosystemWalletOptions ecosystemWalletOptions = null, SmartWalletOptions smartWalletOptions = null)
+        { Provider = provider; ChainId = chainId; InAppWalletOptions = inAppWalletOptions; EcosystemWalletOptions = ecosystemWalletOptions; SmartWalletOptions = smartWalletOptions; }
+    }
+
+    public class ThirdwebManager : MonoBehaviour
+    {
+        public static ThirdwebManager Instance { get; private set; }
+
+        public string ClientId;
+        public string BundleId;
+        // The account the stand-in service signs in (its email derives the wallet key).
+        public string AccountEmail = "player@example.com";
+        public IThirdwebWallet ActiveWallet { get; private set; }
+        public int ConnectCount { get; private set; }
+
+        void Awake() { Instance = this; }
+        void OnDestroy() { if (Instance == this) Instance = null; }
+
+        static async Task<T> Work<T>(Func<T> f)
+        {
+            EngineHost.BeginWork();
+            try { await Task.Yield(); return f(); }
+            finally { EngineHost.EndWork(); }
+        }
+
+        public Task<IThirdwebWallet> ConnectWallet(WalletOptions options)
+        {
+            if (options == null) throw new ArgumentNullException(nameof(options));
+            string email = AccountEmail;
+            return Work<IThirdwebWallet>(() =>
+            {
+                var auth = options.Provider switch
+                {
+                    WalletProvider.InAppWallet => options.InAppWalletOptions?.AuthProvider ?? AuthProvider.Default,
+                    WalletProvider.EcosystemWallet => options.EcosystemWalletOptions?.AuthProvider ?? AuthProvider.Default,
+                    _ => AuthProvider.Default
+                };
+                if (options.Provider == WalletProvider.EcosystemWallet && string.IsNullOrEmpty(options.EcosystemWalletOptions?.EcosystemId))
+                    throw new ArgumentException("EcosystemId is required for an ecosystem wallet");
+                IThirdwebWallet wallet = new LocalWallet(email, auth, options.Provider, options.ChainId);
+                if (options.SmartWalletOptions != null) wallet = new SmartWallet((LocalWallet)wallet, options.ChainId, options.SmartWalletOptions.SponsorGas);
+                ActiveWallet = wallet;
+                ConnectCount++;
+                return wallet;
+            });
+        }
+
+        public Task<SmartWallet> UpgradeToSmartWallet(IThirdwebWallet personalWallet, BigInteger chainId, SmartWalletOptions smartWalletOptions)
+        {
+            if (personalWallet is not LocalWallet local) throw new ArgumentException("Unknown wallet", nameof(personalWallet));
+            return Work(() =>
+            {
+                var smart = new SmartWallet(local, chainId, smartWalletOptions?.SponsorGas ?? false);
+                ActiveWallet = smart;
+                return smart;
+            });
+        }
+    }
+}

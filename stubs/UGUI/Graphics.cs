@@ -1,0 +1,134 @@
+// Stand-in for Unity's UI graphics (UnityEngine.UI Graphic/Image/GraphicRaycaster, UnityEngine Canvas/CanvasGroup): state only, nothing is drawn.
+using System.Collections.Generic;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine
+{
+    public enum RenderMode { ScreenSpaceOverlay = 0, ScreenSpaceCamera = 1, WorldSpace = 2 }
+
+    [RequireComponent(typeof(RectTransform)), DisallowMultipleComponent]
+    public sealed class Canvas : Behaviour
+    {
+        [SerializeField] private RenderMode m_RenderMode;
+        [SerializeField] private Camera m_Camera;
+        [SerializeField] private int m_SortingOrder;
+        [SerializeField] private bool m_OverrideSorting;
+        public RenderMode renderMode { get => m_RenderMode; set => m_RenderMode = value; }
+        public Camera worldCamera { get => m_Camera; set => m_Camera = value; }
+        public int sortingOrder { get => m_SortingOrder; set => m_SortingOrder = value; }
+        public bool overrideSorting { get => m_OverrideSorting; set => m_OverrideSorting = value; }
+        public static void ForceUpdateCanvases() { }
+    }
+
+    [DisallowMultipleComponent]
+    public sealed class CanvasGroup : Behaviour, IHostDescribable
+    {
+        [SerializeField] private float m_Alpha = 1f;
+        [SerializeField] private bool m_Interactable = true;
+        [SerializeField] private bool m_BlocksRaycasts = true;
+        [SerializeField] private bool m_IgnoreParentGroups;
+        public float alpha { get => m_Alpha; set => m_Alpha = Mathf.Clamp01(value); }
+        public bool interactable { get => m_Interactable; set => m_Interactable = value; }
+        public bool blocksRaycasts { get => m_BlocksRaycasts; set => m_BlocksRaycasts = value; }
+        public bool ignoreParentGroups { get => m_IgnoreParentGroups; set => m_IgnoreParentGroups = value; }
+
+        // Walks the enabled groups from go upwards until one ignores its parents; false if any says no.
+        internal static bool Allows(GameObject go, bool interaction)
+        {
+            for (var t = go.transform; t != null; t = t.parent)
+            {
+                var g = t.GetComponent<CanvasGroup>();
+                if (g == null || !g.enabled) continue;
+                if (!(interaction ? g.m_Interactable : g.m_BlocksRaycasts)) return false;
+                if (g.m_IgnoreParentGroups) break;
+            }
+            return true;
+        }
+
+        public string HostDescribe()
+        {
+            var s = m_Alpha != 1f ? $"alpha {m_Alpha:0.##}" : "";
+            if (!m_Interactable) s += " [not interactable]";
+            if (!m_BlocksRaycasts) s += " [no raycasts]";
+            return s.Length == 0 ? null : "group " + s.Trim();
+        }
+    }
+}
+
+namespace UnityEngine.UI
+{
+    [RequireComponent(typeof(RectTransform))]
+    public abstract class Graphic : UIBehaviour
+    {
+        [SerializeField] protected Color m_Color = Color.white;
+        [SerializeField] private bool m_RaycastTarget = true;
+        [System.NonSerialized] private float m_CrossFadeAlpha = 1f;
+        public virtual Color color { get => m_Color; set => m_Color = value; }
+        public virtual bool raycastTarget { get => m_RaycastTarget; set => m_RaycastTarget = value; }
+        public RectTransform rectTransform => transform as RectTransform;
+        public Canvas canvas => GetComponentInParent<Canvas>();
+        // No tweening: the renderer alpha (what Toggle's checkmark uses) is set at once.
+        public virtual void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) => m_CrossFadeAlpha = alpha;
+        internal float crossFadeAlpha => m_CrossFadeAlpha;
+        public virtual void SetAllDirty() { }
+        public virtual void SetVerticesDirty() { }
+        public virtual void SetMaterialDirty() { }
+
+        internal string DescribeState()
+        {
+            var s = "";
+            if (m_Color.r != 1f || m_Color.g != 1f || m_Color.b != 1f || m_Color.a != 1f) s += $" color ({m_Color.r:0.##}, {m_Color.g:0.##}, {m_Color.b:0.##}, {m_Color.a:0.##})";
+            if (m_CrossFadeAlpha == 0f) s += " [hidden]";
+            if (!enabled) s += " [disabled]";
+            return s;
+        }
+    }
+
+    public abstract class MaskableGraphic : Graphic
+    {
+        [SerializeField] private bool m_Maskable = true;
+        public bool maskable { get => m_Maskable; set => m_Maskable = value; }
+    }
+
+    public class Image : MaskableGraphic, IHostDescribable
+    {
+        public enum Type { Simple, Sliced, Tiled, Filled }
+        public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
+        [SerializeField] private Sprite m_Sprite;
+        [System.NonSerialized] private Sprite m_OverrideSprite;
+        [SerializeField] private Type m_Type = Type.Simple;
+        [SerializeField] private bool m_PreserveAspect;
+        [SerializeField] private FillMethod m_FillMethod = FillMethod.Radial360;
+        [SerializeField] private float m_FillAmount = 1f;
+
+        public Sprite sprite { get => m_Sprite; set => m_Sprite = value; }
+        public Sprite overrideSprite { get => activeSprite; set => m_OverrideSprite = value; }
+        private Sprite activeSprite => m_OverrideSprite != null ? m_OverrideSprite : m_Sprite;
+        public Type type { get => m_Type; set => m_Type = value; }
+        public bool preserveAspect { get => m_PreserveAspect; set => m_PreserveAspect = value; }
+        public FillMethod fillMethod { get => m_FillMethod; set => m_FillMethod = value; }
+        public float fillAmount { get => m_FillAmount; set => m_FillAmount = Mathf.Clamp01(value); }
+
+        public virtual void SetNativeSize()
+        {
+            var s = activeSprite;
+            var rt = rectTransform;
+            if (s == null || rt == null) return;
+            rt.anchorMax = rt.anchorMin;
+            rt.sizeDelta = new Vector2(s.rect.width, s.rect.height);
+        }
+
+        public string HostDescribe()
+        {
+            var s = activeSprite;
+            var d = (s != null ? $"image '{s.name}'" : "image") + DescribeState();
+            if (m_Type == Type.Filled && m_FillAmount < 1f) d += $" fill {m_FillAmount:0.##}";
+            return d == "image" ? null : d;
+        }
+    }
+
+    public class GraphicRaycaster : UIBehaviour
+    {
+        public bool ignoreReversedGraphics = true;
+    }
+}

@@ -1,0 +1,62 @@
+// Stand-in for Unity's Camera, Light and ReflectionProbe: their settings, Camera.main lookup and counted probe renders; nothing is rendered.
+namespace UnityEngine
+{
+    public enum LightType { Spot = 0, Directional = 1, Point = 2, Rectangle = 3, Disc = 4 }
+    public enum LightShadows { None = 0, Hard = 1, Soft = 2 }
+    public enum ReflectionProbeMode { Baked = 0, Realtime = 1, Custom = 2 }
+    public enum ReflectionProbeRefreshMode { OnAwake = 0, EveryFrame = 1, ViaScripting = 2 }
+
+    public class Camera : Behaviour
+    {
+        [SerializeField] float m_FieldOfView = 60f, m_NearClip = 0.3f, m_FarClip = 1000f, m_Depth;
+        [SerializeField] int m_CullingMask = -1;
+
+        // The first enabled camera on an active object tagged "MainCamera".
+        public static Camera main
+        {
+            get
+            {
+                foreach (var c in Object.FindObjectsByType<Camera>(FindObjectsSortMode.None))
+                    if (c != null && c.enabled && c.gameObject.activeInHierarchy && c.gameObject.CompareTag("MainCamera")) return c;
+                return null;
+            }
+        }
+
+        public float fieldOfView { get => m_FieldOfView; set => m_FieldOfView = Mathf.Clamp(value, 1e-5f, 179f); }
+        public float nearClipPlane { get => m_NearClip; set => m_NearClip = value; }
+        public float farClipPlane { get => m_FarClip; set => m_FarClip = value; }
+        public float depth { get => m_Depth; set => m_Depth = value; }
+        public int cullingMask { get => m_CullingMask; set => m_CullingMask = value; }
+    }
+
+    public class Light : Behaviour, IHostDescribable
+    {
+        [SerializeField] LightType m_Type = LightType.Point;
+        [SerializeField] float m_Intensity = 1f, m_Range = 10f;
+        [SerializeField] Color m_Color = Color.white;
+        [SerializeField] LightShadows m_Shadows;
+
+        public LightType type { get => m_Type; set => m_Type = value; }
+        public float intensity { get => m_Intensity; set => m_Intensity = value; }
+        public float range { get => m_Range; set => m_Range = value; }
+        public Color color { get => m_Color; set => m_Color = value; }
+        public LightShadows shadows { get => m_Shadows; set => m_Shadows = value; }
+
+        public string HostDescribe() => $"{m_Type} light {(enabled ? "on" : "off")} intensity={m_Intensity:0.##} {Renderer.Hex(m_Color)}";
+    }
+
+    public class ReflectionProbe : Behaviour, IHostDescribable
+    {
+        static int s_NextRenderId;
+        [SerializeField] ReflectionProbeMode m_Mode;
+        [SerializeField] ReflectionProbeRefreshMode m_RefreshMode;
+        [System.NonSerialized] public int renderCount;
+
+        public ReflectionProbeMode mode { get => m_Mode; set => m_Mode = value; }
+        public ReflectionProbeRefreshMode refreshMode { get => m_RefreshMode; set => m_RefreshMode = value; }
+
+        public int RenderProbe() { renderCount++; return ++s_NextRenderId; }
+
+        public string HostDescribe() => $"reflection probe renders={renderCount}";
+    }
+}

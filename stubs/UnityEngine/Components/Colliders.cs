@@ -1,0 +1,68 @@
+// Stand-in for Unity's Collider, BoxCollider, SphereCollider, CapsuleCollider (PhysicsModule): shapes reduced to world axis-aligned bounds.
+namespace UnityEngine
+{
+    public class Collider : Component
+    {
+        [SerializeField] bool m_Enabled = true;
+        [SerializeField] bool m_IsTrigger;
+
+        public Collider() { Physics.Hook(); }
+
+        public bool enabled { get => m_Enabled; set => m_Enabled = value; }
+        public bool isTrigger { get => m_IsTrigger; set { m_IsTrigger = value; Physics.Hook(); } }
+        public Bounds bounds => WorldBounds();
+
+        protected virtual Bounds WorldBounds() => new Bounds(transform.position, Vector3.zero);
+
+        // The eight corners of a local box taken to world space and enclosed.
+        internal static Bounds WorldBox(Transform t, Vector3 center, Vector3 size)
+        {
+            Vector3 h = size * 0.5f;
+            var b = new Bounds(t.TransformPoint(center - h), Vector3.zero);
+            for (int i = 1; i < 8; i++)
+                b.Encapsulate(t.TransformPoint(center + new Vector3((i & 1) != 0 ? h.x : -h.x, (i & 2) != 0 ? h.y : -h.y, (i & 4) != 0 ? h.z : -h.z)));
+            return b;
+        }
+    }
+
+    public class BoxCollider : Collider
+    {
+        [SerializeField] Vector3 m_Center;
+        [SerializeField] Vector3 m_Size = Vector3.one;
+        public Vector3 center { get => m_Center; set => m_Center = value; }
+        public Vector3 size { get => m_Size; set => m_Size = value; }
+        protected override Bounds WorldBounds() => WorldBox(transform, m_Center, m_Size);
+    }
+
+    public class SphereCollider : Collider
+    {
+        [SerializeField] Vector3 m_Center;
+        [SerializeField] float m_Radius = 0.5f;
+        public Vector3 center { get => m_Center; set => m_Center = value; }
+        public float radius { get => m_Radius; set => m_Radius = value; }
+        protected override Bounds WorldBounds()
+        {
+            Vector3 s = transform.lossyScale;
+            float r = m_Radius * Mathf.Max(Mathf.Abs(s.x), Mathf.Max(Mathf.Abs(s.y), Mathf.Abs(s.z)));
+            return new Bounds(transform.TransformPoint(m_Center), new Vector3(2 * r, 2 * r, 2 * r));
+        }
+    }
+
+    public class CapsuleCollider : Collider
+    {
+        [SerializeField] Vector3 m_Center;
+        [SerializeField] float m_Radius = 0.5f;
+        [SerializeField] float m_Height = 2f;
+        [SerializeField] int m_Direction = 1;
+        public Vector3 center { get => m_Center; set => m_Center = value; }
+        public float radius { get => m_Radius; set => m_Radius = value; }
+        public float height { get => m_Height; set => m_Height = value; }
+        public int direction { get => m_Direction; set => m_Direction = value; }
+        protected override Bounds WorldBounds()
+        {
+            float d = 2 * m_Radius, l = Mathf.Max(m_Height, d);
+            var size = m_Direction == 0 ? new Vector3(l, d, d) : m_Direction == 2 ? new Vector3(d, d, l) : new Vector3(d, l, d);
+            return WorldBox(transform, m_Center, size);
+        }
+    }
+}

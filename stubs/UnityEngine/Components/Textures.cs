@@ -1,0 +1,106 @@
+// Stand-in for Unity's Texture, Texture2D and Sprite: sizes and RGBA pixels, images decoded with SkiaSharp (PNG/JPEG/WebP); not uploaded anywhere.
+using SkiaSharp;
+
+namespace UnityEngine
+{
+    public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, R16 = 9, DXT1 = 10, DXT5 = 12, RGBA4444 = 13, BGRA32 = 14 }
+    public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
+    public enum TextureWrapMode { Repeat = 0, Clamp = 1, Mirror = 2, MirrorOnce = 3 }
+
+    public class Texture : Object
+    {
+        [SerializeField] protected int m_Width, m_Height;
+        [SerializeField] FilterMode m_FilterMode = FilterMode.Bilinear;
+        [SerializeField] TextureWrapMode m_WrapMode;
+        public virtual int width => m_Width;
+        public virtual int height => m_Height;
+        public FilterMode filterMode { get => m_FilterMode; set => m_FilterMode = value; }
+        public TextureWrapMode wrapMode { get => m_WrapMode; set => m_WrapMode = value; }
+    }
+
+    public class Texture2D : Texture
+    {
+        static Texture2D s_White;
+        [SerializeField] TextureFormat m_Format;
+        // RGBA bytes, row 0 at the bottom as in Unity.
+        [SerializeField] byte[] m_Pixels;
+
+        public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
+        public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain, bool linear = false)
+        {
+            m_Width = width; m_Height = height; m_Format = textureFormat;
+            m_Pixels = new byte[width * height * 4];
+        }
+
+        public TextureFormat format => m_Format;
+
+        public static Texture2D whiteTexture
+        {
+            get
+            {
+                if (s_White != null) return s_White;
+                s_White = new Texture2D(4, 4, TextureFormat.RGBA32, false) { name = "UnityWhite" };
+                System.Array.Fill(s_White.m_Pixels, (byte)255);
+                return s_White;
+            }
+        }
+
+        // Replaces size and pixels with the decoded image; false (texture unchanged) when the bytes are not an image.
+        public bool LoadImage(byte[] data, bool markNonReadable = false)
+        {
+            if (data == null || data.Length == 0) return false;
+            SKImageInfo probe = SKBitmap.DecodeBounds(data);
+            if (probe.Width <= 0 || probe.Height <= 0) return false;
+            using var bmp = SKBitmap.Decode(data, new SKImageInfo(probe.Width, probe.Height, SKColorType.Rgba8888, SKAlphaType.Unpremul));
+            if (bmp == null) return false;
+            int w = bmp.Width, h = bmp.Height, row = w * 4;
+            byte[] src = bmp.Bytes, px = new byte[row * h];
+            for (int y = 0; y < h; y++) System.Buffer.BlockCopy(src, y * bmp.RowBytes, px, (h - 1 - y) * row, row);
+            m_Width = w; m_Height = h; m_Pixels = px; m_Format = TextureFormat.RGBA32;
+            return true;
+        }
+
+        int Index(int x, int y) => (Mathf.Clamp(y, 0, m_Height - 1) * m_Width + Mathf.Clamp(x, 0, m_Width - 1)) * 4;
+
+        public Color GetPixel(int x, int y)
+        {
+            if (m_Width == 0 || m_Height == 0) return default;
+            int i = Index(x, y);
+            return new Color(m_Pixels[i] / 255f, m_Pixels[i + 1] / 255f, m_Pixels[i + 2] / 255f, m_Pixels[i + 3] / 255f);
+        }
+
+        public void SetPixel(int x, int y, Color color)
+        {
+            if (x < 0 || y < 0 || x >= m_Width || y >= m_Height) return;
+            int i = Index(x, y);
+            m_Pixels[i] = B(color.r); m_Pixels[i + 1] = B(color.g); m_Pixels[i + 2] = B(color.b); m_Pixels[i + 3] = B(color.a);
+        }
+
+        static byte B(float v) => (byte)System.Math.Round(System.Math.Clamp(v, 0f, 1f) * 255f);
+
+        public void Apply(bool updateMipmaps = true, bool makeNoLongerReadable = false) { }
+    }
+
+    public class Sprite : Object
+    {
+        Texture2D _texture;
+        Rect _rect;
+        Vector2 _pivot;
+        float _pixelsPerUnit = 100f;
+
+        public Texture2D texture => _texture;
+        public Rect rect => _rect;
+        public Vector2 pivot => _pivot;
+        public float pixelsPerUnit => _pixelsPerUnit;
+        public Bounds bounds => new Bounds(
+            new Vector3((0.5f * _rect.width - _pivot.x) / _pixelsPerUnit, (0.5f * _rect.height - _pivot.y) / _pixelsPerUnit, 0f),
+            new Vector3(_rect.width / _pixelsPerUnit, _rect.height / _pixelsPerUnit, 0f));
+
+        // pivot is given normalized (0..1 of the rect) and kept in pixels, as Unity's Sprite.pivot reports it.
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f)
+        {
+            if (texture == null) throw new System.ArgumentNullException(nameof(texture));
+            return new Sprite { name = "", _texture = texture, _rect = rect, _pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), _pixelsPerUnit = pixelsPerUnit > 0 ? pixelsPerUnit : 100f };
+        }
+    }
+}
