@@ -68,6 +68,7 @@ namespace Example
         {
             playerProperty = null; roomProperty = null; sessionDataSettings = null;
             destinationSettings = null; serverRegionSettings = null; sceneLabels.Clear();
+            Prefabs.Reset();
         }
 
         static T Also<T>(this T value, System.Action<T> action) { action(value); return value; }

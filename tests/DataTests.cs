@@ -14,7 +14,7 @@ namespace Tests
                 "{\"account\":{\"accountID\":\"42\",\"profile\":{\"username\":\"saved\"}}}");
 
             var config = AppConfig.Instance;
-            Assert.Equal("http://127.0.0.1:5080", APISettings.Environment.url);
+            Assert.Equal("dev-api-key", APISettings.Environment.key);
             Assert.Equal("Accessory_Beak", MasterDataCollection.Instance.AccessoryDataCollection.GetData("Accessory_Beak").MasterID);
 
             EngineHost.Frame();

@@ -1,5 +1,8 @@
 using System;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
 using Example;
 using Fusion;
 using UnityEngine;
@@ -26,6 +29,20 @@ namespace Tests
             FusionHost.Reset();
             Assets.Reset();
             API.APIHelper.ApiToken = null;
+            typeof(ValteLor.AppConfig).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            APISettings.Environment.url = BackendUrl;
+        }
+
+        /// <summary>The backend replacement listens on a free loopback port of this test run.</summary>
+        static readonly string BackendUrl = FreeLoopbackUrl();
+
+        static string FreeLoopbackUrl()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return $"http://127.0.0.1:{port}";
         }
 
         /// <summary>Starts the program as the example does: the backend and the first scene.</summary>
