@@ -16,12 +16,13 @@ namespace Example
             if (parts.Length == 0) return true;
             string argument = parts.Length > 1 ? parts[1] : null;
             string rest = parts.Length > 2 ? parts[2] : "";
+            string whole = parts.Length > 1 ? line.Trim().Substring(parts[0].Length).Trim() : null;
             try
             {
                 switch (parts[0].ToLowerInvariant())
                 {
                     case "quit": return false;
-                    case "click": EngineHost.Click(Find(argument)); break;
+                    case "click": EngineHost.Click(Find(whole)); break;
                     case "type": EngineHost.Type(Find(argument), rest); break;
                     case "key": EngineHost.PressKey(Enum.Parse<KeyCode>(argument, true)); break;
                     case "drag": EngineHost.Drag(Number(argument), Number(rest)); break;
@@ -29,12 +30,12 @@ namespace Example
                     case "frames": EngineHost.Frame(int.Parse(argument)); return true;
                     case "wait": EngineHost.Wait(Number(argument)); return true;
                     case "idle": break;
-                    case "tree": Console.WriteLine(EngineHost.Tree(argument)); return true;
+                    case "tree": Console.WriteLine(EngineHost.Tree(whole)); return true;
                     case "join": Peers.Join(argument, rest); break;
                     case "say": Peers.Say(argument, rest); break;
                     case "whisper": Peers.Whisper(argument, rest); break;
                     case "leave": Peers.Leave(argument); break;
-                    case "disconnect": Peers.Disconnect(argument); break;
+                    case "disconnect": Peers.Disconnect(whole); break;
                     default: Console.WriteLine($"Unknown command: {parts[0]}"); return true;
                 }
             }
