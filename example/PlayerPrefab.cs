@@ -13,7 +13,7 @@ namespace Example
 
         public static GameObject Player => player != null ? player : player = MakePlayer();
 
-        public static void Reset() => player = null;
+        public static void Reset() { player = null; wardrobe = null; }
 
         static GameObject MakePlayer()
         {

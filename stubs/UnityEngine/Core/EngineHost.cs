@@ -144,6 +144,13 @@ namespace UnityEngine
             if (i == parts.Length) return t.gameObject;
             foreach (var c in t.m_children.ToArray())
                 if (c.name == parts[i]) { var hit = Descend(c, parts, i + 1); if (hit) return hit; }
+            // "Name[n]": the n-th (from 0) of the children named Name, e.g. clones of one prefab.
+            int open = parts[i].LastIndexOf('[');
+            if (open > 0 && parts[i].EndsWith("]") && int.TryParse(parts[i][(open + 1)..^1], out int n))
+            {
+                var same = t.m_children.Where(c => c.name == parts[i][..open]).ToArray();
+                if (n >= 0 && n < same.Length) return Descend(same[n], parts, i + 1);
+            }
             return null;
         }
 
