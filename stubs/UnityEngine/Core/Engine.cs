@@ -345,7 +345,8 @@ namespace UnityEngine
             ProcessDestroys();
             RaiseHost(EngineHost.FrameEndHandlers);
         }
-        internal static bool Busy => EngineHost.PendingWork > 0 || !Context.IsEmpty || SceneManager.HasOps || WaitingOnWork;
+        internal static bool Busy => EngineHost.PendingWork > 0 || !Context.IsEmpty || SceneManager.HasOps || WaitingOnWork
+            || Live.Any(c => c.m_on && !c.m_started && !c.m_destroyed && c.m_gameObject.Live);
 
         internal static void ResetAll()
         {
