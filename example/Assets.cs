@@ -35,9 +35,9 @@ namespace Example
             return labels;
         }
 
-        static SessionDataSettings.LocalSessionData Session(string displayName, string scene, string additive, string sessionName) =>
+        static SessionDataSettings.LocalSessionData Session(string displayName, string scene, string additive, string sessionName, bool navigable = true) =>
             Data<SessionDataSettings.LocalSessionData>("displayName", displayName, "sceneLabelsData", SceneLabels(scene, additive),
-                "sessionName", sessionName, "isNavigable", true,
+                "sessionName", sessionName, "isNavigable", navigable,
                 "additiveSceneData", Data<SessionDataSettings.AdditiveSceneData>("sceneLabelsData", SceneLabels(scene, additive)));
 
         public static SessionDataSettings SessionDataSettings => sessionDataSettings ??= Set(Asset<SessionDataSettings>("SessionDataSettings"),
@@ -49,11 +49,10 @@ namespace Example
                         Session("Lobby", "LobbyScene", "", "LobbySession"),
                         Session("Showroom", "RoomScene", "GardenScene", "RoomSession"),
                     }),
+                Data<SessionDataSettings.RegionData>("regionName", "Studio", "regionID", "studio", "localSessionDatas",
+                    new List<SessionDataSettings.LocalSessionData> { Session("Wardrobe", "WardrobeScene", "", "") }),
                 Data<SessionDataSettings.RegionData>("regionName", "Travel", "regionID", "travel", "localSessionDatas",
-                    new List<SessionDataSettings.LocalSessionData>
-                    {
-                        Session("Loading", "LoadingScreenSceneVR", "", "OfflineSession"),
-                    }),
+                    new List<SessionDataSettings.LocalSessionData> { Session("Loading", "LoadingScreenSceneVR", "", "OfflineSession", false) }),
             });
 
         public static DestinationSettings DestinationSettings => destinationSettings ??= Set(Asset<DestinationSettings>("DestinationSettings"),
@@ -61,6 +60,7 @@ namespace Example
             {
                 new DestinationInformation { sceneId = "LobbyScene", destinationBackground = Placeholder.Sprite("LobbyBackground") },
                 new DestinationInformation { sceneId = "RoomScene", destinationBackground = Placeholder.Sprite("RoomBackground") },
+                new DestinationInformation { sceneId = "WardrobeScene", destinationBackground = Placeholder.Sprite("WardrobeBackground") },
             });
 
         /// <summary>Forgets every asset (tests start from fresh assets).</summary>

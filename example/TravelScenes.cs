@@ -14,17 +14,19 @@ namespace Example
             Text("LoadingText", Panel("Canvas").transform, "Loading...");
         }
 
-        /// <summary>GardenScene: the additive scene of the room, with one object to keep.</summary>
+        /// <summary>GardenScene: the additive scene of the room; only the fountain (its lantern and probe) is kept.</summary>
         public static void Garden()
         {
             var fountain = Object("Fountain");
             fountain.AddComponent<KeepThisGOController>();
             fountain.transform.position = new Vector3(4, 0, 4);
+            Object("Lantern", fountain.transform).tag = "EnvironmentLight";
+            Add<ReflectionProbe>("FountainProbe", fountain.transform);
+            Add<Light>("FountainSpot", fountain.transform);
             Object("Trees");
             Add<Camera>("GardenCamera");
             Add<AudioListener>("GardenListener");
-            var lamp = Add<Light>("GardenLamp");
-            lamp.gameObject.tag = "EnvironmentLight";
+            Add<Light>("GardenSun");
         }
     }
 }

@@ -138,10 +138,18 @@ namespace UnityEngine.AddressableAssets
             var op = new AddrOp { name = "Scene " + name };
             var load = SceneManager.QueueLoad(name, loadMode,
                 so => op.Complete(new SceneInstance { m_load = so }),
-                so => { if (so.result == null) op.Complete(default(SceneInstance), new Exception($"Scene '{name}' failed to load.")); else op.Complete(new SceneInstance { m_load = so, m_data = so.result }); });
+                so => { if (so.result == null) op.Complete(default(SceneInstance), new Exception($"Scene '{name}' failed to load.")); else { op.Complete(new SceneInstance { m_load = so, m_data = so.result }); ReleaseOnUnload(op, so.result.handle); } });
             load.op.allowSceneActivation = activateOnLoad;
             load.op.priority = priority;
             return new AsyncOperationHandle<SceneInstance>(op);
+        }
+
+        // As Addressables does, a scene unloaded another way (a Single load replacing it) releases its handle.
+        static void ReleaseOnUnload(AddrOp op, int sceneHandle)
+        {
+            UnityEngine.Events.UnityAction<Scene> unloaded = null;
+            unloaded = s => { if (s.handle == sceneHandle) { op.released = true; SceneManager.sceneUnloaded -= unloaded; } };
+            SceneManager.sceneUnloaded += unloaded;
         }
 
         public static AsyncOperationHandle<SceneInstance> UnloadSceneAsync(AsyncOperationHandle<SceneInstance> handle, bool autoReleaseHandle = true)
