@@ -6,7 +6,7 @@ namespace UnityEngine
     public enum ReflectionProbeMode { Baked = 0, Realtime = 1, Custom = 2 }
     public enum ReflectionProbeRefreshMode { OnAwake = 0, EveryFrame = 1, ViaScripting = 2 }
 
-    public class Camera : Behaviour
+    public class Camera : Behaviour, IHostDescribable
     {
         [SerializeField] float m_FieldOfView = 60f, m_NearClip = 0.3f, m_FarClip = 1000f, m_Depth;
         [SerializeField] int m_CullingMask = -1;
@@ -27,6 +27,9 @@ namespace UnityEngine
         public float farClipPlane { get => m_FarClip; set => m_FarClip = value; }
         public float depth { get => m_Depth; set => m_Depth = value; }
         public int cullingMask { get => m_CullingMask; set => m_CullingMask = value; }
+
+        public string HostDescribe() => $"camera at {Vec(transform.position)} rot {Vec(transform.eulerAngles)} fov={m_FieldOfView:0.#}";
+        internal static string Vec(Vector3 v) => $"({v.x:0.##}, {v.y:0.##}, {v.z:0.##})";
     }
 
     public class Light : Behaviour, IHostDescribable
@@ -42,7 +45,7 @@ namespace UnityEngine
         public Color color { get => m_Color; set => m_Color = value; }
         public LightShadows shadows { get => m_Shadows; set => m_Shadows = value; }
 
-        public string HostDescribe() => $"{m_Type} light {(enabled ? "on" : "off")} intensity={m_Intensity:0.##} {Renderer.Hex(m_Color)}";
+        public string HostDescribe() => $"{m_Type} light {(enabled ? "on" : "off")} intensity={m_Intensity:0.##} {Renderer.Hex(m_Color)}" + (m_Type == LightType.Directional ? " rot " + Camera.Vec(transform.eulerAngles) : "");
     }
 
     public class ReflectionProbe : Behaviour, IHostDescribable
