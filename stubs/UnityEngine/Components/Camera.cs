@@ -45,7 +45,7 @@ namespace UnityEngine
         public Color color { get => m_Color; set => m_Color = value; }
         public LightShadows shadows { get => m_Shadows; set => m_Shadows = value; }
 
-        public string HostDescribe() => $"{m_Type} light {(enabled ? "on" : "off")} intensity={m_Intensity:0.##} {Renderer.Hex(m_Color)}";
+        public string HostDescribe() => $"{m_Type} light {(enabled ? "on" : "off")} intensity={m_Intensity:0.##} {Renderer.Hex(m_Color)}" + (m_Type == LightType.Directional ? " rot " + Camera.Vec(transform.eulerAngles) : "");
     }
 
     public class ReflectionProbe : Behaviour, IHostDescribable
