@@ -105,7 +105,7 @@ public class DataTests : GameTest
             new[] { "RoomScene", "LoadingScreenSceneVR", "Nowhere" }.Select(sessions.FindSessionNameBySceneName));
         sessions.SetNavigableScenes(new List<string> { "RoomScene", "LobbyScene" });
         Assert.Equal(("RoomScene", true), (sessions.DirectToSceneToLoad, sessions.DirectToScene));
-        Assert.Equal(new[] { true, true, false }, sessions.RegionDatas.SelectMany(r => r.LocalSessionDatas).Select(s => s.IsNavigable));
+        Assert.Equal(new[] { true, true, false, false }, sessions.RegionDatas.SelectMany(r => r.LocalSessionDatas).Select(s => s.IsNavigable));
     }
 
     [Fact]

@@ -142,9 +142,6 @@ namespace UnityEngine
         static GameObject Descend(Transform t, string[] parts, int i)
         {
             if (i == parts.Length) return t.gameObject;
-            // "Name[n]" picks the n-th child (from 0) of that name, as in a list of clones.
-            var m = System.Text.RegularExpressions.Regex.Match(parts[i], @"^(.+)\[(\d+)\]$");
-            if (m.Success) { var c = t.m_children.Where(x => x.name == m.Groups[1].Value).ElementAtOrDefault(int.Parse(m.Groups[2].Value)); return c ? Descend(c, parts, i + 1) : null; }
             foreach (var c in t.m_children.ToArray())
                 if (c.name == parts[i]) { var hit = Descend(c, parts, i + 1); if (hit) return hit; }
             // "Name[n]": the n-th (from 0) of the children named Name, e.g. clones of one prefab.
