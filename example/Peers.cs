@@ -1,4 +1,8 @@
 using System;
+using System.Linq;
+using Backend;
+using Fusion;
+using Fusion.Sockets;
 
 namespace Example
 {
@@ -7,10 +11,46 @@ namespace Example
     /// </summary>
     public static class Peers
     {
-        public static void Join(string userId, string name) => throw new NotSupportedException("join: not in a room");
-        public static void Say(string userId, string text) => throw new NotSupportedException("say: not in a room");
-        public static void Whisper(string userId, string text) => throw new NotSupportedException("whisper: not in a room");
-        public static void Leave(string userId) => throw new NotSupportedException("leave: not in a room");
-        public static void Disconnect(string reason) => throw new NotSupportedException("disconnect: not in a room");
+        /// <summary>A remote peer joins with the replicated profile of that backend user (the typed name, if any, as its name).</summary>
+        public static void Join(string userId, string name)
+        {
+            var user = BackendServer.State.User(userId) ?? throw new ArgumentException($"No backend user {userId}");
+            string picture = string.IsNullOrEmpty(user.ProfilePicture) ? "" : BackendServer.Url.TrimEnd('/') + user.ProfilePicture;
+            FusionHost.JoinRemote(Prefabs.Player, no =>
+            {
+                var player = no.GetComponent<NetworkedPlayer>();
+                player.UserID = user.Id;
+                player.PlayerName = string.IsNullOrWhiteSpace(name) ? user.UserName : name;
+                player.WalletID = user.WalletAddress;
+                player.PlayerProfilePictureUrl = picture;
+            });
+        }
+
+        public static void Say(string userId, string text)
+        {
+            var peer = Peer(userId);
+            FusionHost.DeliverRpc(peer, "RPC_SendGlobalMessage", peer.InputAuthority,
+                peer.InputAuthority, (string)peer.PlayerName, peer.PlayerProfilePictureUrl.ToString(), text);
+        }
+
+        /// <summary>The peer sends to me privately, under the chat id both of us compute from our two player ids.</summary>
+        public static void Whisper(string userId, string text)
+        {
+            var peer = Peer(userId);
+            string chatId = GlobalGameManager.Instance.ChatController.GetPrivateChatIdForLocal(peer.InputAuthority);
+            FusionHost.DeliverRpc(peer, "RPC_SendPrivateMessage", peer.InputAuthority,
+                FusionHost.Runner.LocalPlayer, peer.InputAuthority, chatId, (string)peer.PlayerName, text);
+        }
+
+        public static void Leave(string userId) => FusionHost.LeaveRemote(Peer(userId).InputAuthority);
+
+        /// <summary>The connection drops; the runner shuts down but its object (with the connection panel) stays.</summary>
+        public static void Disconnect(string reason) =>
+            FusionHost.Disconnect(Enum.Parse<NetDisconnectReason>(reason ?? nameof(NetDisconnectReason.Timeout), true), false);
+
+        static NetworkedPlayer Peer(string userId) =>
+            UnityEngine.Object.FindObjectsByType<NetworkedPlayer>(UnityEngine.FindObjectsSortMode.None)
+                .FirstOrDefault(p => !p.HasInputAuthority && p.UserID == userId)
+            ?? throw new ArgumentException($"No remote player with user id {userId}");
     }
 }

@@ -10,6 +10,7 @@ public class NetworkSessionStarter : MonoBehaviour
 {
     [SerializeField] private NetworkObject playerPrefab;
     [SerializeField] private Transform spawnPoint;
+    [SerializeField] private NetworkRunner runnerPrefab;
 
     public NetworkRunner Runner { get; private set; }
 
@@ -27,9 +28,10 @@ public class NetworkSessionStarter : MonoBehaviour
         if (sessionManager != null && sessionManager.runner != null && sessionManager.runner.IsRunning)
             await sessionManager.runner.Shutdown(true);
 
-        var runnerObject = new GameObject("NetworkRunner");
+        // A runner prefab carries its extensions (the connection panel finds the runner as its parent).
+        var runnerObject = runnerPrefab != null ? Instantiate(runnerPrefab.gameObject) : new GameObject("NetworkRunner");
         DontDestroyOnLoad(runnerObject);
-        Runner = runnerObject.AddComponent<NetworkRunner>();
+        Runner = runnerPrefab != null ? runnerObject.GetComponent<NetworkRunner>() : runnerObject.AddComponent<NetworkRunner>();
         if (sessionManager != null)
             sessionManager.runner = Runner;
 
