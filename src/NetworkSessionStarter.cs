@@ -27,6 +27,8 @@ public class NetworkSessionStarter : MonoBehaviour
 
         if (sessionManager != null && sessionManager.runner != null && sessionManager.runner.IsRunning)
             await sessionManager.runner.Shutdown(true);
+        else if (sessionManager != null && sessionManager.runner != null)
+            Destroy(sessionManager.runner.gameObject);
 
         // A runner prefab carries its extensions (the connection panel finds the runner as its parent).
         var runnerObject = runnerPrefab != null ? Instantiate(runnerPrefab.gameObject) : new GameObject("NetworkRunner");
