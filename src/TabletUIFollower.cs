@@ -60,9 +60,10 @@ public class TabletUIFollower : MonoBehaviour
         {
             CanvasGroup uiSettingsGroup = GetUISettingsCanvasGroup();
             
-            // The settings panel counts as open only at full alpha on its first child's
-            // CanvasGroup.
-            isUISettingsVisible = uiSettingsGroup != null && uiSettingsGroup.alpha == 1.0f;
+            // Read when the tablet opens and kept until it closes; the settings panel counts as
+            // open only at full alpha on its first child's CanvasGroup.
+            if (isTabletVisible)
+                isUISettingsVisible = uiSettingsGroup != null && uiSettingsGroup.alpha == 1.0f;
 
             if (isUISettingsVisible)
             {

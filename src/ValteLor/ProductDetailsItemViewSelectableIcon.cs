@@ -46,7 +46,7 @@ namespace ValteLor
             country.text = Data.virtualKey.locationCountry;
             description.text = Data.description;
             soldBy.text = "Sold By: <b>Sample Boutique</b>";
-            color.text = "Brand: <b>" + Data.color + "</b>";
+            color.text = "Color: <b>" + Data.color + "</b>";
             // Accepts forms like #RRGGBB or a colour name; anything else falls back to white.
             colorPalette.color = ColorUtility.TryParseHtmlString(Data.color, out var c) ? c : Color.white;
             brand.text = "Brand: <b>" + Data.brand + "</b>";

@@ -54,7 +54,7 @@ namespace ValteLor
                 {
                     MessageBoxPopup.Show(result.message, "Notice");
                 }
-            }, query, null, null);
+            }, query, message => MessageBoxPopup.Show(message, "Notice"), null);
 
             await Task.CompletedTask;
             return;

@@ -27,7 +27,7 @@ namespace Photon.Voice
 
 namespace Photon.Voice.Unity
 {
-    public class Recorder : MonoBehaviour
+    public class Recorder : MonoBehaviour, IHostDescribable
     {
         public enum MicType { Unity, Photon }
 
@@ -61,5 +61,7 @@ namespace Photon.Voice.Unity
             RestartCount++;
             IsRecording = recordingEnabled;
         }
+
+        public string HostDescribe() => $"recorder '{microphoneDevice.Name}'" + (transmitEnabled ? "" : " [muted]") + $" restarts {RestartCount}";
     }
 }
