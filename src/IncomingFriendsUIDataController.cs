@@ -29,7 +29,6 @@ public class IncomingFriendsUIDataController : FriendUIDataControllerBase
     void AcceptFriend()
     {
         FriendPanelController.Instance.ToggleLoaderForeground(true);
-        // Accept sends the request id, while reject below sends the user id.
         string requestId = ActiveFriendDataProperty.RequestId;
         GlobalGameManager.Instance.APICall.AcceptFriendRequest(
             requestId,
@@ -52,7 +51,7 @@ public class IncomingFriendsUIDataController : FriendUIDataControllerBase
     void RejectFriend()
     {
         FriendPanelController.Instance.ToggleLoaderForeground(true);
-        string requestId = ActiveFriendDataProperty.UserID;
+        string requestId = ActiveFriendDataProperty.RequestId;
         GlobalGameManager.Instance.APICall.RejectFriend(
             requestId,
                 response =>
