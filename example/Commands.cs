@@ -24,6 +24,8 @@ namespace Example
                     case "quit": return false;
                     case "click": EngineHost.Click(Find(whole)); break;
                     case "type": EngineHost.Type(Find(argument), rest); break;
+                    case "select": EngineHost.SelectDropdown(Find(argument), int.Parse(rest)); break;
+                    case "swipe": EngineHost.Swipe(Find(argument), Number(rest.Split(' ')[0]), Number(rest.Split(' ')[1])); break;
                     case "key": EngineHost.PressKey(Enum.Parse<KeyCode>(argument, true)); break;
                     case "drag": EngineHost.Drag(Number(argument), Number(rest)); break;
                     case "scroll": EngineHost.Scroll(Number(argument)); break;

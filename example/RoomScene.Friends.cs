@@ -89,11 +89,5 @@ namespace Example
             return root;
         }
 
-        static GameObject UiPrefab(string name, GameObject parent)
-        {
-            var go = EngineHost.MakePrefab(name, parent);
-            go.AddComponent<RectTransform>();
-            return go;
-        }
     }
 }

@@ -24,8 +24,6 @@ namespace Example
             Button("OpenButton", convai.transform, "AI settings", convai, nameof(UISettingsPanel.ToggleSettingsPanel), true);
             var overlay = Panel("BrightnessOverlay", canvas).AddComponent<Image>();
             overlay.color = Color.black;
-            FriendsStandIn(room);
-
             var tc = room.TabletCanvas;
             var follower = tc.AddComponent<TabletUIFollower>();
             follower.tabletCanvas = follower.tabletUIParent = room.Tablet;
@@ -141,13 +139,6 @@ namespace Example
             Set(item, "itemName", Text("Name", go.transform));
             Set(item, "brand", Text("Brand", go.transform));
             return item;
-        }
-
-        /// <summary>What the tablet looks up in the friends app until RoomScene.Friends.cs builds it (drop at merge).</summary>
-        static void FriendsStandIn(RoomContext room)
-        {
-            var friends = room.FriendsApp.AddComponent<FriendPanelController>();
-            Set(friends, "viewPlayerProfileUIController", Panel("ViewProfile", room.FriendsApp.transform, false).AddComponent<ViewPlayerProfileUIController>());
         }
     }
 }

@@ -37,12 +37,6 @@ namespace Example
             env.SetActive(true);
         }
 
-        static GameObject UiPrefab(string name, GameObject parent)
-        {
-            var go = EngineHost.MakePrefab(name, parent);
-            go.AddComponent<RectTransform>();
-            return go;
-        }
 
         static TextMeshProUGUI PrefabText(string name, GameObject parent) => UiPrefab(name, parent).AddComponent<TextMeshProUGUI>();
 
