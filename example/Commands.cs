@@ -27,6 +27,9 @@ namespace Example
                     case "select": EngineHost.SelectDropdown(Find(argument), int.Parse(rest)); break;
                     case "swipe": EngineHost.Swipe(Find(argument), Number(rest.Split(' ')[0]), Number(rest.Split(' ')[1])); break;
                     case "key": EngineHost.PressKey(Enum.Parse<KeyCode>(argument, true)); break;
+                    case "walk": Walk(Number(argument)); break;
+                    case "custom": StartManager.Instance.OnConnectCustomScene(new System.Collections.Generic.List<string>(whole.Split(' '))); break;
+                    case "profile": Peers.Profile(argument); break;
                     case "drag": EngineHost.Drag(Number(argument), Number(rest)); break;
                     case "scroll": EngineHost.Scroll(Number(argument)); break;
                     case "frames": EngineHost.Frame(int.Parse(argument)); return true;
@@ -53,6 +56,14 @@ namespace Example
 
         static GameObject Find(string path) =>
             EngineHost.Find(path) ?? throw new ArgumentException($"No object at {path}");
+
+        /// <summary>The player walks ahead, the way the camera looks (the rig's locomotion in Unity).</summary>
+        static void Walk(float metres)
+        {
+            var forward = Camera.main.transform.forward;
+            forward.y = 0;
+            GameObject.FindGameObjectWithTag("Player").transform.position += forward.normalized * metres;
+        }
 
         static float Number(string text) => float.Parse(text, CultureInfo.InvariantCulture);
     }

@@ -19,7 +19,7 @@ namespace Example
             Set(globalManager, "roomProperty", Assets.RoomProperty);
             Set(globalManager, "sessionDataSettings", Assets.SessionDataSettings);
             Set(globalManager, "chatNotificationEffect", notification);
-            global.AddComponent<SceneSessionManager>();
+            Set(global.AddComponent<SceneSessionManager>(), "runner", Add<Fusion.NetworkRunner>("NetworkRunner", global.transform));
             global.SetActive(true);
 
             Add<ThirdwebManager>("ThirdwebManager");

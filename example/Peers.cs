@@ -42,6 +42,9 @@ namespace Example
                 FusionHost.Runner.LocalPlayer, peer.InputAuthority, chatId, (string)peer.PlayerName, text);
         }
 
+        /// <summary>The player clicks that player's avatar: the scene hands it to the friends app's profile card.</summary>
+        public static void Profile(string userId) => FriendPanelController.Instance.OnInteractionComplete(Peer(userId));
+
         public static void Leave(string userId) => FusionHost.LeaveRemote(Peer(userId).InputAuthority);
 
         /// <summary>The connection drops; the runner shuts down but its object (with the connection panel) stays.</summary>

@@ -118,8 +118,12 @@ namespace Tests
             var placeholder = Get<TMP_Text>(Chat + "Input/Placeholder");
             const string unfocused = "Press \"Enter\" To Send Message";
             Assert.Equal((unfocused, false), (placeholder.text, Cursor.visible));
+            Run("click Canvas/TabletButton");
             Run("key Return");
             Assert.True(chat.IsChatInputFocused && Cursor.visible);
+            Assert.False(Find("TabletCanvas/Tablet").activeSelf);
+            Run("key V"); // typed into the chat: the camera keeps its view
+            Assert.Equal(Fusion.XR.Shared.Desktop.CameraViewMode.FPS, Get<Fusion.XR.Shared.Desktop.MouseCameraExtended>("Rigs/DesktopRig").viewMode);
             Assert.Equal(("Please Type Your Message", FontStyles.Bold), (placeholder.text, placeholder.fontStyle));
             Run("key Escape");
             Assert.False(chat.IsChatInputFocused || Cursor.visible);

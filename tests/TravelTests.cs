@@ -120,15 +120,18 @@ namespace Tests
         }
 
         [Fact]
-        public void CustomSceneFromTheMenuReachesItsFirstSceneOfflineThroughTheLoadingScene()
+        public void CustomSceneFromTheMenuReachesItsFirstSceneThroughTheLoadingScene()
         {
             StartGame();
-            StartManager.Instance.OnConnectCustomScene(new List<string> { "WardrobeScene" });
-            Run("idle");
-
+            Run("custom WardrobeScene");
             Assert.Equal("WardrobeScene", SceneManager.GetActiveScene().name);
             Assert.True(BuildDestinationConfig.Instance == null);
             Assert.Equal("OfflineSession", Assets.RoomProperty.RoomName);
+
+            StartGame();
+            Run("custom LobbyScene");
+            Assert.Equal("LobbyScene", SceneManager.GetActiveScene().name);
+            Assert.Equal("LobbySession", Fusion.FusionHost.Runner.SessionInfo.Name);
         }
     }
 }
