@@ -76,6 +76,7 @@ namespace Tests
             Assert.Equal(sent, FusionHost.Runner.SentRpcs.Count);
 
             NetworkChatUI.Instance.OpenPrivateChat(Remote("2"));
+            Run("idle");
             Run("say 2 hi there");
             var theirs = Rows("GlobalMessages")[1];
             Assert.Equal("<b>Alice</b>: hi there", Text(theirs.transform, "Other/Text"));
