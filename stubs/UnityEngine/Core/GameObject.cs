@@ -15,7 +15,6 @@ namespace UnityEngine
         internal SceneData m_scene;
         Transform m_transform;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, false, null) { }
         public GameObject(string name, params Type[] components) : this(name, false, components) { }
         internal GameObject(string name, bool detached, Type[] components, bool rect = false)
@@ -37,7 +36,6 @@ namespace UnityEngine
         public bool activeInHierarchy => !m_destroyed && m_activeSelf && (m_transform.m_parent == null || m_transform.m_parent.m_gameObject.activeInHierarchy);
         public string tag { get; set; } = "Untagged";
         public int layer { get; set; }
-        public bool isStatic { get; set; }
         public Scene scene => m_scene == null ? default : new Scene(m_scene.handle);
         public bool CompareTag(string tag) => this.tag == tag;
         internal bool Live => !m_prefab && m_scene != null && !m_destroyed;
@@ -64,12 +62,8 @@ namespace UnityEngine
 
         public Component GetComponent(Type type) => m_components.FirstOrDefault(c => c && type.IsInstanceOfType(c));
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
-        public Component GetComponent(string type) => m_components.FirstOrDefault(c => c && c.GetType().Name == type);
-        public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null && !(component is Object o && !o); }
-        public bool TryGetComponent(Type type, out Component component) { component = GetComponent(type); return component; }
         public Component[] GetComponents(Type type) => m_components.Where(c => c && type.IsInstanceOfType(c)).ToArray();
         public T[] GetComponents<T>() => m_components.Where(c => c && c is T).Cast<T>().ToArray();
-        public void GetComponents<T>(List<T> results) { results.Clear(); results.AddRange(GetComponents<T>()); }
 
         internal IEnumerable<GameObject> SelfAndDescendants(bool includeInactive)
         {
@@ -83,42 +77,14 @@ namespace UnityEngine
         public Component GetComponentInChildren(Type type, bool includeInactive = false) => SelfAndDescendants(includeInactive).Select(g => g.GetComponent(type)).FirstOrDefault(c => c);
         public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
         public T GetComponentInChildren<T>(bool includeInactive) => (T)(object)GetComponentInChildren(typeof(T), includeInactive);
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => SelfAndDescendants(includeInactive).SelectMany(g => g.GetComponents(type)).ToArray();
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
         public T[] GetComponentsInChildren<T>(bool includeInactive) => SelfAndDescendants(includeInactive).SelectMany(g => g.GetComponents<T>()).ToArray();
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { results.Clear(); results.AddRange(GetComponentsInChildren<T>(includeInactive)); }
         public Component GetComponentInParent(Type type, bool includeInactive = false) => SelfAndAncestors().Where(g => includeInactive || g.activeInHierarchy).Select(g => g.GetComponent(type)).FirstOrDefault(c => c);
         public T GetComponentInParent<T>() => GetComponentInParent<T>(false);
         public T GetComponentInParent<T>(bool includeInactive) => (T)(object)GetComponentInParent(typeof(T), includeInactive);
-        public Component[] GetComponentsInParent(Type type, bool includeInactive = false) => SelfAndAncestors().Where(g => includeInactive || g.activeInHierarchy).SelectMany(g => g.GetComponents(type)).ToArray();
-        public T[] GetComponentsInParent<T>() => GetComponentsInParent<T>(false);
-        public T[] GetComponentsInParent<T>(bool includeInactive) => SelfAndAncestors().Where(g => includeInactive || g.activeInHierarchy).SelectMany(g => g.GetComponents<T>()).ToArray();
 
-        public static GameObject Find(string name)
-        {
-            if (string.IsNullOrEmpty(name)) return null;
-            if (name.Contains('/'))
-            {
-                bool rooted = name.StartsWith("/");
-                var parts = name.Trim('/').Split('/');
-                foreach (var g in Engine.AllLoadedObjects())
-                {
-                    if (!g.activeInHierarchy || g.name != parts[^1]) continue;
-                    var t = g.transform; int i = parts.Length - 1;
-                    while (i > 0 && t.parent != null && t.parent.name == parts[i - 1]) { t = t.parent; i--; }
-                    if (i == 0 && (!rooted || t.parent == null)) return g;
-                }
-                return null;
-            }
-            return Engine.AllLoadedObjects().FirstOrDefault(g => g.activeInHierarchy && g.name == name);
-        }
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
         public static GameObject FindGameObjectWithTag(string tag) => Engine.AllLoadedObjects().FirstOrDefault(g => g.activeInHierarchy && g.tag == tag);
-        public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.AllLoadedObjects().Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
 
-        public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
             bool any = false;
@@ -131,10 +97,6 @@ namespace UnityEngine
                 Engine.Call(c, m, m.GetParameters().Length == 0 ? null : new[] { value });
             }
             if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError($"SendMessage {methodName} has no receiver!");
-        }
-        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            foreach (var g in SelfAndDescendants(false)) g.SendMessage(methodName, parameter, SendMessageOptions.DontRequireReceiver);
         }
 
         RectTransform ReplaceTransform(RectTransform rt)
