@@ -8,23 +8,18 @@ using UnityEngine.SceneManagement;
 
 namespace UnityEngine.ResourceManagement.AsyncOperations
 {
-    public enum AsyncOperationStatus { None = 0, Succeeded = 1, Failed = 2 }
-
     internal sealed class AddrOp
     {
-        public AsyncOperationStatus status;
         public object result;
-        public Exception exception;
         public bool done, released;
-        public float percent;
         public string name;
         public Action<AddrOp> completed;
         public readonly TaskCompletionSource<object> tcs = new TaskCompletionSource<object>();
         public void Complete(object r, Exception e = null)
         {
             if (done) return;
-            result = r; exception = e; status = e == null ? AsyncOperationStatus.Succeeded : AsyncOperationStatus.Failed;
-            done = true; percent = 1f;
+            result = r;
+            done = true;
             if (e != null) Debug.LogException(e);
             var c = completed; completed = null;
             if (c != null) foreach (Action<AddrOp> h in c.GetInvocationList()) Engine.Guard(() => h(this));
@@ -39,26 +34,10 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
         internal AsyncOperationHandle(AddrOp op) { m_op = op; }
         AddrOp Op => m_op != null && !m_op.released ? m_op : throw new Exception("Attempting to use an invalid operation handle");
         public bool IsValid() => m_op != null && !m_op.released;
-        public AsyncOperationStatus Status => Op.status;
         public bool IsDone => !IsValid() || m_op.done;
         public TObject Result => Op.result is TObject t ? t : default;
-        public float PercentComplete => Op.percent;
-        public Exception OperationException => Op.exception;
-        public string DebugName => m_op?.name ?? "InvalidHandle";
         public Task<TObject> Task { get { var op = Op; return op.tcs.Task.ContinueWith(t => t.Result is TObject r ? r : default, TaskContinuationOptions.ExecuteSynchronously); } }
-        public event Action<AsyncOperationHandle<TObject>> Completed
-        {
-            add { var v = value; Op.OnCompleted(o => v(new AsyncOperationHandle<TObject>(o))); }
-            remove { }
-        }
-        public event Action<AsyncOperationHandle> CompletedTypeless
-        {
-            add { var v = value; Op.OnCompleted(o => v(new AsyncOperationHandle(o))); }
-            remove { }
-        }
         public static implicit operator AsyncOperationHandle(AsyncOperationHandle<TObject> h) => new AsyncOperationHandle(h.m_op);
-        public void Release() => Addressables_Release(m_op);
-        internal static void Addressables_Release(AddrOp op) { if (op != null) op.released = true; }
         object IEnumerator.Current => Result;
         bool IEnumerator.MoveNext() => !IsDone;
         void IEnumerator.Reset() { }
@@ -73,16 +52,8 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
         internal AsyncOperationHandle(AddrOp op) { m_op = op; }
         AddrOp Op => m_op != null && !m_op.released ? m_op : throw new Exception("Attempting to use an invalid operation handle");
         public bool IsValid() => m_op != null && !m_op.released;
-        public AsyncOperationStatus Status => Op.status;
         public bool IsDone => !IsValid() || m_op.done;
         public object Result => Op.result;
-        public float PercentComplete => Op.percent;
-        public Exception OperationException => Op.exception;
-        public string DebugName => m_op?.name ?? "InvalidHandle";
-        public Task<object> Task => Op.tcs.Task;
-        public event Action<AsyncOperationHandle> Completed { add { var v = value; Op.OnCompleted(o => v(new AsyncOperationHandle(o))); } remove { } }
-        public AsyncOperationHandle<T> Convert<T>() => new AsyncOperationHandle<T>(m_op);
-        public void Release() { if (m_op != null) m_op.released = true; }
         object IEnumerator.Current => Result;
         bool IEnumerator.MoveNext() => !IsDone;
         void IEnumerator.Reset() { }
@@ -99,12 +70,6 @@ namespace UnityEngine.ResourceManagement.ResourceProviders
         internal SceneOp m_load;
         internal SceneData m_data;
         public Scene Scene => m_data != null ? new Scene(m_data.handle) : m_load?.result != null ? new Scene(m_load.result.handle) : default;
-        public AsyncOperation ActivateAsync()
-        {
-            if (m_load == null) return null;
-            m_load.op.allowSceneActivation = true;
-            return m_load.op;
-        }
         public override int GetHashCode() => Scene.GetHashCode();
         public override bool Equals(object o) => o is SceneInstance s && s.Scene == Scene;
     }
@@ -114,8 +79,7 @@ namespace UnityEngine.ResourceManagement.Exceptions
 {
     public class InvalidKeyException : Exception
     {
-        public object Key { get; }
-        public InvalidKeyException(object key) : base($"No Location found for Key={key}") { Key = key; }
+        public InvalidKeyException(object key) : base($"No Location found for Key={key}") { }
     }
 }
 
@@ -130,7 +94,7 @@ namespace UnityEngine.AddressableAssets
             return new AsyncOperationHandle<T>(op);
         }
 
-        public static AsyncOperationHandle<SceneInstance> LoadSceneAsync(object key, LoadSceneMode loadMode = LoadSceneMode.Single, bool activateOnLoad = true, int priority = 100)
+        public static AsyncOperationHandle<SceneInstance> LoadSceneAsync(object key, LoadSceneMode loadMode = LoadSceneMode.Single, bool activateOnLoad = true)
         {
             var name = key?.ToString();
             if (name == null || !SceneManager.s_registered.ContainsKey(name))
@@ -140,7 +104,6 @@ namespace UnityEngine.AddressableAssets
                 so => op.Complete(new SceneInstance { m_load = so }),
                 so => { if (so.result == null) op.Complete(default(SceneInstance), new Exception($"Scene '{name}' failed to load.")); else { op.Complete(new SceneInstance { m_load = so, m_data = so.result }); ReleaseOnUnload(op, so.result.handle); } });
             load.op.allowSceneActivation = activateOnLoad;
-            load.op.priority = priority;
             return new AsyncOperationHandle<SceneInstance>(op);
         }
 
@@ -159,7 +122,6 @@ namespace UnityEngine.AddressableAssets
             if (autoReleaseHandle) r.m_op.OnCompleted(_ => handle.m_op.released = true);
             return r;
         }
-        public static AsyncOperationHandle<SceneInstance> UnloadSceneAsync(AsyncOperationHandle handle, bool autoReleaseHandle = true) => UnloadSceneAsync(handle.Convert<SceneInstance>(), autoReleaseHandle);
         public static AsyncOperationHandle<SceneInstance> UnloadSceneAsync(SceneInstance scene, bool autoReleaseHandle = true)
         {
             var op = new AddrOp { name = "UnloadScene " + scene.Scene.name };
@@ -169,13 +131,5 @@ namespace UnityEngine.AddressableAssets
         }
 
         public static AsyncOperationHandle<long> GetDownloadSizeAsync(object key) => Done("GetDownloadSize " + key, 0L);
-        public static AsyncOperationHandle<long> GetDownloadSizeAsync(IEnumerable keys) => Done("GetDownloadSize", 0L);
-        public static AsyncOperationHandle DownloadDependenciesAsync(object key, bool autoReleaseHandle = false) => Done<object>("DownloadDependencies " + key, null);
-        public static AsyncOperationHandle DownloadDependenciesAsync(IEnumerable keys, MergeMode mode, bool autoReleaseHandle = false) => Done<object>("DownloadDependencies", null);
-        public static void Release<TObject>(AsyncOperationHandle<TObject> handle) => handle.Release();
-        public static void Release(AsyncOperationHandle handle) => handle.Release();
-        public static bool ReleaseInstance(GameObject instance) { if (!instance) return false; Object.Destroy(instance); return true; }
-
-        public enum MergeMode { None = 0, UseFirst = 0, Union = 1, Intersection = 2 }
     }
 }

@@ -230,7 +230,7 @@ namespace UnityEngine
         }
         static void Step(Coroutine co)
         {
-            co.m_wait = null; co.m_waitUntil = 0; co.m_resumeFrame = 0; co.m_endOfFrame = false;
+            co.m_wait = null; co.m_waitUntil = 0; co.m_resumeFrame = 0;
             while (!co.m_done)
             {
                 var top = co.m_stack.Peek();
@@ -242,7 +242,6 @@ namespace UnityEngine
                 switch (top.Current)
                 {
                     case WaitForSeconds w: co.m_waitUntil = Time.s_time + w.m_Seconds; co.m_resumeFrame = Time.frameCount + 1; return;
-                    case WaitForEndOfFrame _: co.m_endOfFrame = true; return;
                     case Coroutine c: co.m_wait = c; return;
                     case AsyncOperation op: co.m_wait = op; return;
                     case IEnumerator e: co.m_stack.Push(e); continue;
@@ -254,13 +253,13 @@ namespace UnityEngine
         static bool Ready(Coroutine co) =>
             Time.frameCount >= co.m_resumeFrame && Time.s_time >= co.m_waitUntil - 1e-9 &&
             (co.m_wait is Coroutine c ? c.m_done : co.m_wait is AsyncOperation op ? op.isDone : true);
-        static void RunCoroutines(bool endOfFrame)
+        static void RunCoroutines()
         {
             foreach (var co in s_coroutines.ToArray())
             {
-                if (co.m_done || co.m_endOfFrame != endOfFrame) continue;
+                if (co.m_done) continue;
                 if (!co.m_owner || !co.m_owner.m_gameObject.activeInHierarchy) { Finish(co); continue; }
-                if (endOfFrame || Ready(co)) Step(co);
+                if (Ready(co)) Step(co);
             }
         }
         internal static void StopCoroutines(MonoBehaviour mb, Func<Coroutine, bool> match)
@@ -275,7 +274,6 @@ namespace UnityEngine
             s_invokes.Add((mb, name, Time.s_time + Math.Max(0f, time), repeat));
         }
         internal static void CancelInvokes(MonoBehaviour mb, string name) => s_invokes.RemoveAll(i => i.mb == (object)mb && (name == null || i.name == name));
-        internal static bool IsInvoking(MonoBehaviour mb, string name) => s_invokes.Any(i => i.mb == (object)mb && (name == null || i.name == name));
         static void RunInvokes()
         {
             foreach (var inv in s_invokes.ToArray())
@@ -337,11 +335,10 @@ namespace UnityEngine
             Each("FixedUpdate", c => c.m_on && c.m_started);
             Each("Update", c => c.m_on && c.m_started);
             RunInvokes();
-            RunCoroutines(false);
+            RunCoroutines();
             RaiseHost(EngineHost.FrameUpdateHandlers);
             Each("LateUpdate", c => c.m_on && c.m_started);
             Context.Pump();
-            RunCoroutines(true);
             ProcessDestroys();
             RaiseHost(EngineHost.FrameEndHandlers);
         }

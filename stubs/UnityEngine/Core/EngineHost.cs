@@ -115,12 +115,6 @@ namespace UnityEngine
             return System.Convert.ChangeType(v, to, CultureInfo.InvariantCulture);
         }
 
-        public static T Get<T>(string path) where T : Component
-        {
-            var go = Find(path) ?? throw new InvalidOperationException($"No object at '{path}'.");
-            return go.GetComponent<T>() ?? throw new InvalidOperationException($"'{path}' has no {typeof(T).Name}.");
-        }
-
         public static GameObject MakePrefab(string name) => MakePrefab(name, null);
         public static GameObject MakePrefab(string name, GameObject parent)
         {

@@ -7,7 +7,6 @@ using UnityEngine.Events;
 namespace UnityEngine.SceneManagement
 {
     public enum LoadSceneMode { Single = 0, Additive = 1 }
-    public enum UnloadSceneOptions { None = 0, UnloadAllEmbeddedSceneObjects = 1 }
 
     internal sealed class SceneData
     {
@@ -31,7 +30,7 @@ namespace UnityEngine.SceneManagement
         public bool readyRaised;
     }
 
-    internal sealed class SceneAsyncOperation : AsyncOperation { internal void Progress(float p) => progress = p; internal void Done() => SetDone(); }
+    internal sealed class SceneAsyncOperation : AsyncOperation { internal void Done() => SetDone(); }
 
     public struct Scene : IEquatable<Scene>
     {
@@ -40,14 +39,9 @@ namespace UnityEngine.SceneManagement
         internal SceneData Data => SceneManager.s_all.TryGetValue(m_Handle, out var d) ? d : null;
         public int handle => m_Handle;
         public string name => Data?.name;
-        public string path => Data?.path;
-        public int buildIndex => Data?.buildIndex ?? -1;
         public bool isLoaded => Data?.isLoaded ?? false;
-        public bool isDirty => false;
-        public int rootCount => Data?.roots.Count ?? 0;
         public bool IsValid() => Data != null;
         public GameObject[] GetRootGameObjects() => Data?.roots.Where(g => g).ToArray() ?? new GameObject[0];
-        public void GetRootGameObjects(List<GameObject> rootGameObjects) { rootGameObjects.Clear(); rootGameObjects.AddRange(GetRootGameObjects()); }
         public static bool operator ==(Scene a, Scene b) => a.m_Handle == b.m_Handle;
         public static bool operator !=(Scene a, Scene b) => a.m_Handle != b.m_Handle;
         public bool Equals(Scene o) => m_Handle == o.m_Handle;
@@ -67,7 +61,6 @@ namespace UnityEngine.SceneManagement
 
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
         public static event UnityAction<Scene> sceneUnloaded;
-        public static event UnityAction<Scene, Scene> activeSceneChanged;
 
         internal static SceneData DontDestroyScene
         {
@@ -93,22 +86,8 @@ namespace UnityEngine.SceneManagement
         }
         internal static bool HasOps => s_ops.Count > 0;
 
-        public static int sceneCount => s_loaded.Count;
-        public static int loadedSceneCount => s_loaded.Count(s => s.isLoaded);
-        public static int sceneCountInBuildSettings => s_registered.Count;
         public static Scene GetActiveScene() => new Scene(ActiveOrDefault.handle);
-        public static bool SetActiveScene(Scene scene)
-        {
-            var d = scene.Data;
-            if (d == null || !d.isLoaded || d == s_ddol) return false;
-            var old = s_active; s_active = d;
-            if (old != d) activeSceneChanged?.Invoke(old == null ? default : new Scene(old.handle), scene);
-            return true;
-        }
-        public static Scene GetSceneAt(int index) => new Scene(s_loaded[index].handle);
         public static Scene GetSceneByName(string name) { var d = s_loaded.FirstOrDefault(s => s.name == name || s.path == name); return d == null ? default : new Scene(d.handle); }
-        public static Scene GetSceneByBuildIndex(int buildIndex) { var d = s_loaded.FirstOrDefault(s => s.buildIndex == buildIndex && buildIndex >= 0); return d == null ? default : new Scene(d.handle); }
-        public static Scene CreateScene(string sceneName) { var d = NewScene(sceneName, -1); d.isLoaded = true; return new Scene(d.handle); }
         public static void MoveGameObjectToScene(GameObject go, Scene scene)
         {
             var d = scene.Data;
@@ -116,14 +95,6 @@ namespace UnityEngine.SceneManagement
             if (go.transform.parent != null) { Debug.LogError("Gameobject is not a root in a scene"); return; }
             go.MoveToScene(d);
         }
-
-        static string NameOf(int buildIndex) => s_registered.FirstOrDefault(kv => kv.Value.index == buildIndex).Key;
-        public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
-        public static void LoadScene(string sceneName, LoadSceneMode mode) => LoadSceneAsync(sceneName, mode);
-        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single) => LoadSceneAsync(NameOf(sceneBuildIndex) ?? "#" + sceneBuildIndex, mode);
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single) => LoadSceneAsync(NameOf(sceneBuildIndex) ?? "#" + sceneBuildIndex, mode);
-        public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) => QueueLoad(sceneName, mode, null, null)?.op;
 
         internal static SceneOp QueueLoad(string name, LoadSceneMode mode, Action<SceneOp> onReady, Action<SceneOp> onDone)
         {
@@ -136,10 +107,6 @@ namespace UnityEngine.SceneManagement
             s_ops.Add(so);
             return so;
         }
-        public static AsyncOperation UnloadSceneAsync(string sceneName) => UnloadSceneAsync(GetSceneByName(sceneName));
-        public static AsyncOperation UnloadSceneAsync(int sceneBuildIndex) => UnloadSceneAsync(GetSceneByBuildIndex(sceneBuildIndex));
-        public static AsyncOperation UnloadSceneAsync(Scene scene, UnloadSceneOptions options) => UnloadSceneAsync(scene);
-        public static AsyncOperation UnloadSceneAsync(Scene scene) => QueueUnload(scene, null)?.op;
         internal static SceneOp QueueUnload(Scene scene, Action<SceneOp> onDone)
         {
             var d = scene.Data;
@@ -157,7 +124,6 @@ namespace UnityEngine.SceneManagement
                 var so = s_ops[0];
                 if (so.unload == null && !so.op.allowSceneActivation)
                 {
-                    ((SceneAsyncOperation)so.op).Progress(0.9f);
                     if (!so.readyRaised) { so.readyRaised = true; so.onReady?.Invoke(so); }
                     return;
                 }
@@ -174,16 +140,13 @@ namespace UnityEngine.SceneManagement
             if (!s_registered.TryGetValue(name, out var reg)) { Debug.LogError($"Scene '{name}' couldn't be loaded: not registered."); return null; }
             if (mode == LoadSceneMode.Single) foreach (var s in s_loaded.ToArray()) Unload(s);
             var d = NewScene(name, reg.index);
-            var old = s_active;
             if (mode == LoadSceneMode.Single || s_active == null) s_active = d;
             Engine.Deferring++; s_building = d;
             try { Engine.Guard(reg.build); }
             finally { s_building = null; Engine.Deferring--; }
             d.isLoaded = true;
-            Time.s_levelLoad = Time.s_time;
             foreach (var r in d.roots.Concat(DontDestroyScene.roots).ToArray()) Engine.AwakenTree(r);
             var scene = new Scene(d.handle);
-            if (s_active != old) Engine.Guard(() => activeSceneChanged?.Invoke(old == null ? default : new Scene(old.handle), scene));
             Engine.Guard(() => sceneLoaded?.Invoke(scene, mode));
             return d;
         }

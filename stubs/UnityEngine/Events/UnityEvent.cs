@@ -52,9 +52,6 @@ namespace UnityEngine.Events
         private protected void RemoveCall(Delegate d) { if (d != null) Runtime.RemoveAll(x => x.Equals(d)); }
         private protected Delegate[] Snapshot() => m_RuntimeCalls == null || m_RuntimeCalls.Count == 0 ? Array.Empty<Delegate>() : m_RuntimeCalls.ToArray();
         public void RemoveAllListeners() => Runtime.Clear();
-        public int GetPersistentEventCount() => Persistent.Count;
-        public Object GetPersistentTarget(int index) => Persistent[index].target;
-        public string GetPersistentMethodName(int index) => Persistent[index].methodName;
 
         // Host API: wires a call the way Unity's inspector does. argument null = the event's own arguments
         // (when the method takes them) or no arguments; otherwise an Object, int, float, string or bool constant.
@@ -134,25 +131,10 @@ namespace UnityEngine.Events
         private static readonly Type[] s_Types = { typeof(T0) };
         private protected override Type[] ArgTypes => s_Types;
         public void AddListener(UnityAction<T0> call) => AddCall(call);
-        public void RemoveListener(UnityAction<T0> call) => RemoveCall(call);
         public void Invoke(T0 arg0)
         {
             InvokePersistent(new object[] { arg0 });
             foreach (var d in Snapshot()) ((UnityAction<T0>)d)(arg0);
-        }
-    }
-
-    [Serializable]
-    public class UnityEvent<T0, T1> : UnityEventBase
-    {
-        private static readonly Type[] s_Types = { typeof(T0), typeof(T1) };
-        private protected override Type[] ArgTypes => s_Types;
-        public void AddListener(UnityAction<T0, T1> call) => AddCall(call);
-        public void RemoveListener(UnityAction<T0, T1> call) => RemoveCall(call);
-        public void Invoke(T0 arg0, T1 arg1)
-        {
-            InvokePersistent(new object[] { arg0, arg1 });
-            foreach (var d in Snapshot()) ((UnityAction<T0, T1>)d)(arg0, arg1);
         }
     }
 }
