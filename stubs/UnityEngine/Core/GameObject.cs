@@ -62,7 +62,6 @@ namespace UnityEngine
 
         public Component GetComponent(Type type) => m_components.FirstOrDefault(c => c && type.IsInstanceOfType(c));
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
-        public Component[] GetComponents(Type type) => m_components.Where(c => c && type.IsInstanceOfType(c)).ToArray();
         public T[] GetComponents<T>() => m_components.Where(c => c && c is T).Cast<T>().ToArray();
 
         internal IEnumerable<GameObject> SelfAndDescendants(bool includeInactive)
