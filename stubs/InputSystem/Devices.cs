@@ -24,16 +24,12 @@ namespace UnityEngine.InputSystem
         public string path => device == null ? "/" + name : "/" + device.name + "/" + name;
         public abstract object ReadValueAsObject();
         public virtual float EvaluateMagnitude() => ReadValueAsObject() switch { float f => Math.Abs(f), Vector2 v => v.magnitude, _ => 0f };
-        internal virtual bool WasPressedThisFrame => false;
-        internal virtual bool WasReleasedThisFrame => false;
         public override string ToString() => path;
     }
 
     public abstract class InputDevice : InputControl
     {
         readonly Dictionary<string, InputControl> children = new(StringComparer.OrdinalIgnoreCase);
-        public bool added => true;
-        public bool enabled => true;
         public override object ReadValueAsObject() => null;
         internal T Add<T>(string controlName, T c) where T : InputControl { c.name = controlName; c.device = this; children[controlName] = c; return c; }
         internal virtual InputControl FindControl(string controlPath) => children.TryGetValue(controlPath, out var c) ? c : null;
@@ -53,22 +49,12 @@ namespace UnityEngine.InputSystem
     public class Keyboard : InputDevice
     {
         public static Keyboard current { get; } = new Keyboard();
-        readonly Dictionary<Key, KeyControl> keys = new();
         Keyboard()
         {
             name = "Keyboard";
             foreach (Key k in Enum.GetValues(typeof(Key)))
-                if (k != Key.None) keys[k] = Add(ControlName(k), new KeyControl(k, ToKeyCode(k)));
+                if (k != Key.None) Add(ControlName(k), new ButtonControl(ToKeyCode(k)));
         }
-        public KeyControl this[Key key] => keys.TryGetValue(key, out var c) ? c : throw new ArgumentOutOfRangeException(nameof(key));
-        public KeyControl spaceKey => this[Key.Space];
-        public KeyControl enterKey => this[Key.Enter];
-        public KeyControl escapeKey => this[Key.Escape];
-        public KeyControl tabKey => this[Key.Tab];
-        public KeyControl leftShiftKey => this[Key.LeftShift];
-        public KeyControl leftCtrlKey => this[Key.LeftCtrl];
-        public KeyControl numpadEnterKey => this[Key.NumpadEnter];
-        public KeyControl vKey => this[Key.V];
         public ButtonControl anyKey => new AnyKeyControl { name = "anyKey", device = this };
 
         static string ControlName(Key k)
@@ -102,34 +88,22 @@ namespace UnityEngine.InputSystem
         }
     }
 
-    public class Pointer : InputDevice
+    public class Mouse : InputDevice
     {
-        public static Pointer current => Mouse.current;
-        public Vector2Control position { get; protected set; }
-        public Vector2Control delta { get; protected set; }
-        public ButtonControl press { get; protected set; }
-    }
-
-    public class Mouse : Pointer
-    {
-        public static new Mouse current { get; } = new Mouse();
-        public ButtonControl leftButton { get; }
+        public static Mouse current { get; } = new Mouse();
         public ButtonControl rightButton { get; }
-        public ButtonControl middleButton { get; }
-        public ButtonControl forwardButton { get; }
-        public ButtonControl backButton { get; }
         public Vector2Control scroll { get; }
         Mouse()
         {
             name = "Mouse";
-            leftButton = Add("leftButton", new ButtonControl(KeyCode.Mouse0));
+            Add("leftButton", new ButtonControl(KeyCode.Mouse0));
             rightButton = Add("rightButton", new ButtonControl(KeyCode.Mouse1));
-            middleButton = Add("middleButton", new ButtonControl(KeyCode.Mouse2));
-            forwardButton = Add("forwardButton", new ButtonControl(KeyCode.Mouse4));
-            backButton = Add("backButton", new ButtonControl(KeyCode.Mouse3));
-            press = Add("press", new ButtonControl(KeyCode.Mouse0));
-            position = AddVector("position", () => Input.mousePosition);
-            delta = AddVector("delta", () => Input.MouseDelta);
+            Add("middleButton", new ButtonControl(KeyCode.Mouse2));
+            Add("forwardButton", new ButtonControl(KeyCode.Mouse4));
+            Add("backButton", new ButtonControl(KeyCode.Mouse3));
+            Add("press", new ButtonControl(KeyCode.Mouse0));
+            AddVector("position", () => Input.mousePosition);
+            AddVector("delta", () => Input.MouseDelta);
             scroll = AddVector("scroll", () => Input.mouseScrollDelta);
         }
         Vector2Control AddVector(string n, Func<Vector2> read)
@@ -156,18 +130,8 @@ namespace UnityEngine.InputSystem.Controls
         internal readonly KeyCode key;
         internal ButtonControl(KeyCode key) { this.key = key; }
         public virtual bool isPressed => Input.GetKey(key);
-        public virtual bool wasPressedThisFrame => Input.GetKeyDown(key);
-        public virtual bool wasReleasedThisFrame => Input.GetKeyUp(key);
         public float ReadValue() => isPressed ? 1f : 0f;
         public override object ReadValueAsObject() => ReadValue();
-        internal override bool WasPressedThisFrame => wasPressedThisFrame;
-        internal override bool WasReleasedThisFrame => wasReleasedThisFrame;
-    }
-
-    public class KeyControl : ButtonControl
-    {
-        public Key keyCode { get; }
-        internal KeyControl(Key k, KeyCode code) : base(code) { keyCode = k; }
     }
 
     internal sealed class AnyKeyControl : ButtonControl
@@ -175,8 +139,6 @@ namespace UnityEngine.InputSystem.Controls
         readonly KeyCode[] keys;
         internal AnyKeyControl(params KeyCode[] keys) : base(KeyCode.None) { this.keys = keys; }
         public override bool isPressed => keys.Length == 0 ? Input.anyKey : Array.Exists(keys, Input.GetKey);
-        public override bool wasPressedThisFrame => keys.Length == 0 ? Input.anyKeyDown : Array.Exists(keys, Input.GetKeyDown);
-        public override bool wasReleasedThisFrame => keys.Length != 0 && Array.Exists(keys, Input.GetKeyUp);
     }
 
     public class Vector2Control : InputControl

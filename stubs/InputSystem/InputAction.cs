@@ -1,5 +1,5 @@
 // Stand-in for the Input System's actions (UnityEngine.InputSystem: InputAction, CallbackContext, InputActionReference, InputActionProperty, InputBinding):
-// enabled actions are evaluated at the start of each frame from the bound controls and raise started/performed/canceled.
+// enabled actions are evaluated at the start of each frame from the bound controls and raise performed.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -7,8 +7,8 @@ using UnityEngine.InputSystem.Utilities;
 
 namespace UnityEngine.InputSystem
 {
-    public enum InputActionType { Value = 0, Button = 1, PassThrough = 2 }
-    public enum InputActionPhase { Disabled = 0, Waiting = 1, Started = 2, Performed = 3, Canceled = 4 }
+    public enum InputActionType { Value = 0, Button = 1 }
+    public enum InputActionPhase { Waiting = 1, Started = 2, Performed = 3 }
 
     [Serializable]
     public struct InputBinding
@@ -16,12 +16,7 @@ namespace UnityEngine.InputSystem
         [SerializeField] string m_Name, m_Path, m_Interactions, m_Processors, m_Groups;
         public InputBinding(string path, string action = null, string groups = null, string processors = null, string interactions = null, string name = null)
         { m_Path = path; m_Groups = groups; m_Processors = processors; m_Interactions = interactions; m_Name = name; }
-        public string name { get => m_Name; set => m_Name = value; }
         public string path { get => m_Path; set => m_Path = value; }
-        public string effectivePath => m_Path;
-        public string interactions { get => m_Interactions; set => m_Interactions = value; }
-        public string processors { get => m_Processors; set => m_Processors = value; }
-        public string groups { get => m_Groups; set => m_Groups = value; }
         public override string ToString() => m_Path ?? "";
     }
 
@@ -32,11 +27,11 @@ namespace UnityEngine.InputSystem
         [SerializeField] InputActionType m_Type;
         [SerializeField] List<InputBinding> m_Bindings = new();
 
-        [NonSerialized] bool m_Enabled, m_WasPressed, m_PressedThisFrame, m_ReleasedThisFrame, m_PerformedThisFrame;
+        [NonSerialized] bool m_Enabled, m_WasPressed, m_PressedThisFrame, m_ReleasedThisFrame;
         [NonSerialized] object m_LastValue;
         [NonSerialized] InputActionPhase m_Phase = InputActionPhase.Waiting;
 
-        public event Action<CallbackContext> started, performed, canceled;
+        public event Action<CallbackContext> performed;
 
         public InputAction() : this(null) { }
         public InputAction(string name = null, InputActionType type = default, string binding = null, string interactions = null, string processors = null, string expectedControlType = null)
@@ -45,17 +40,7 @@ namespace UnityEngine.InputSystem
             if (!string.IsNullOrEmpty(binding)) m_Bindings.Add(new InputBinding(binding, interactions: interactions, processors: processors));
         }
 
-        public string name => m_Name;
-        public InputActionType type => m_Type;
-        public bool enabled => m_Enabled;
-        public InputActionPhase phase => m_Enabled ? m_Phase : InputActionPhase.Disabled;
         public ReadOnlyArray<InputBinding> bindings => new ReadOnlyArray<InputBinding>(m_Bindings.ToArray());
-        public bool triggered => m_Enabled && m_PerformedThisFrame;
-        public bool inProgress => m_Enabled && (m_Phase == InputActionPhase.Started || m_Phase == InputActionPhase.Performed);
-        public bool WasPressedThisFrame() => m_Enabled && m_PressedThisFrame;
-        public bool WasReleasedThisFrame() => m_Enabled && m_ReleasedThisFrame;
-        public bool WasPerformedThisFrame() => triggered;
-        public bool IsPressed() => m_Enabled && Magnitude(out _) >= PressPoint;
 
         public void AddBinding(string path, string interactions = null, string processors = null, string groups = null)
             => m_Bindings.Add(new InputBinding(path, groups: groups, processors: processors, interactions: interactions));
@@ -74,13 +59,10 @@ namespace UnityEngine.InputSystem
         public void Disable()
         {
             if (!m_Enabled) return;
-            if (m_Phase == InputActionPhase.Started || m_Phase == InputActionPhase.Performed) Raise(canceled, InputActionPhase.Canceled);
             m_Enabled = false; m_Phase = InputActionPhase.Waiting;
-            m_PressedThisFrame = m_ReleasedThisFrame = m_PerformedThisFrame = false;
+            m_PressedThisFrame = m_ReleasedThisFrame = false;
             active.Remove(this);
         }
-
-        public void Dispose() => Disable();
 
         // The control actuated the most among the bindings gives the action's value (float for buttons/axes, Vector2 for vectors).
         float Magnitude(out object value)
@@ -103,8 +85,6 @@ namespace UnityEngine.InputSystem
             float mag = Magnitude(out object v);
             return Convert<TValue>(v, mag);
         }
-
-        public object ReadValueAsObject() { if (!m_Enabled) return null; Magnitude(out object v); return v; }
 
         internal static TValue Convert<TValue>(object v, float mag) where TValue : struct
         {
@@ -147,7 +127,6 @@ namespace UnityEngine.InputSystem
             bool pressed = mag >= PressPoint;
             m_PressedThisFrame = pressed && !m_WasPressed;
             m_ReleasedThisFrame = !pressed && m_WasPressed;
-            m_PerformedThisFrame = false;
             bool changed = !Equals(value, m_LastValue);
             m_WasPressed = pressed;
             m_LastValue = value;
@@ -155,16 +134,16 @@ namespace UnityEngine.InputSystem
             switch (m_Type)
             {
                 case InputActionType.Button:
-                    if (m_PressedThisFrame) { Raise(started, InputActionPhase.Started); Perform(); }
-                    else if (m_ReleasedThisFrame && running) { Raise(canceled, InputActionPhase.Canceled); m_Phase = InputActionPhase.Waiting; }
+                    if (m_PressedThisFrame) { m_Phase = InputActionPhase.Started; Perform(); }
+                    else if (m_ReleasedThisFrame && running) m_Phase = InputActionPhase.Waiting;
                     break;
                 case InputActionType.Value:
                     if (mag > 0f)
                     {
-                        if (!running) { Raise(started, InputActionPhase.Started); Perform(); }
+                        if (!running) { m_Phase = InputActionPhase.Started; Perform(); }
                         else if (changed) Perform();
                     }
-                    else if (running) { Raise(canceled, InputActionPhase.Canceled); m_Phase = InputActionPhase.Waiting; }
+                    else if (running) m_Phase = InputActionPhase.Waiting;
                     break;
                 default:
                     if (changed && value != null) { Perform(); m_Phase = InputActionPhase.Waiting; }
@@ -172,7 +151,7 @@ namespace UnityEngine.InputSystem
             }
         }
 
-        void Perform() { m_PerformedThisFrame = true; Raise(performed, InputActionPhase.Performed); }
+        void Perform() => Raise(performed, InputActionPhase.Performed);
 
         public override string ToString() => (m_Name ?? "<Unnamed>") + (m_Bindings.Count > 0 ? "[" + string.Join(",", m_Bindings.ConvertAll(b => b.path)) + "]" : "");
 
@@ -181,15 +160,6 @@ namespace UnityEngine.InputSystem
             readonly InputAction m_Action;
             readonly InputActionPhase m_Phase;
             internal CallbackContext(InputAction action, InputActionPhase phase) { m_Action = action; m_Phase = phase; }
-            public InputAction action => m_Action;
-            public InputActionPhase phase => m_Phase;
-            public bool started => m_Phase == InputActionPhase.Started;
-            public bool performed => m_Phase == InputActionPhase.Performed;
-            public bool canceled => m_Phase == InputActionPhase.Canceled;
-            public double time => Time.realtimeSinceStartupAsDouble;
-            public TValue ReadValue<TValue>() where TValue : struct => m_Action == null ? default : m_Action.ReadValue<TValue>();
-            public object ReadValueAsObject() => m_Action?.ReadValueAsObject();
-            public bool ReadValueAsButton() => m_Action != null && m_Action.ReadValue<float>() >= PressPoint;
             public override string ToString() => $"action: {m_Action}\nphase: {m_Phase}";
         }
     }
@@ -198,14 +168,6 @@ namespace UnityEngine.InputSystem
     {
         [SerializeField] InputAction m_Action;
         public InputAction action => m_Action;
-        public void Set(InputAction action) { m_Action = action; name = action?.name; }
-        public static InputActionReference Create(InputAction action)
-        {
-            var r = CreateInstance<InputActionReference>();
-            r.Set(action);
-            return r;
-        }
-        public InputAction ToInputAction() => action;
         public static implicit operator InputAction(InputActionReference reference) => reference?.action;
     }
 
@@ -215,9 +177,6 @@ namespace UnityEngine.InputSystem
         [SerializeField] bool m_UseReference;
         [SerializeField] InputAction m_Action;
         [SerializeField] InputActionReference m_Reference;
-        public InputActionProperty(InputAction action) { m_UseReference = false; m_Action = action; m_Reference = null; }
-        public InputActionProperty(InputActionReference reference) { m_UseReference = true; m_Action = null; m_Reference = reference; }
-        public InputActionReference reference => m_UseReference ? m_Reference : null;
         // Unity's deserializer gives a serialized field an (empty) action object; the first read does the same here.
         public InputAction action
         {
@@ -238,7 +197,6 @@ namespace UnityEngine.InputSystem.Utilities
         public ReadOnlyArray(TValue[] array) { m_Array = array ?? Array.Empty<TValue>(); }
         public int Count => m_Array?.Length ?? 0;
         public TValue this[int index] => m_Array[index];
-        public TValue[] ToArray() => (TValue[])(m_Array ?? Array.Empty<TValue>()).Clone();
         public IEnumerator<TValue> GetEnumerator() => ((IEnumerable<TValue>)(m_Array ?? Array.Empty<TValue>())).GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }

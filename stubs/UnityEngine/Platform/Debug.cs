@@ -8,8 +8,6 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static bool isDebugBuild => true;
-
         static string Text(object message) => message switch
         {
             null => "Null",
@@ -32,26 +30,13 @@ namespace UnityEngine
         }
 
         public static void Log(object message) => Write(LogType.Log, Text(message), "");
-        public static void Log(object message, Object context) => Write(LogType.Log, Text(message), "");
-        public static void LogFormat(string format, params object[] args) => Write(LogType.Log, string.Format(format, args), "");
         public static void LogWarning(object message) => Write(LogType.Warning, Text(message), "");
-        public static void LogWarning(object message, Object context) => Write(LogType.Warning, Text(message), "");
-        public static void LogWarningFormat(string format, params object[] args) => Write(LogType.Warning, string.Format(format, args), "");
         public static void LogError(object message) => Write(LogType.Error, Text(message), "");
-        public static void LogError(object message, Object context) => Write(LogType.Error, Text(message), "");
-        public static void LogErrorFormat(string format, params object[] args) => Write(LogType.Error, string.Format(format, args), "");
         public static void LogException(Exception exception) => LogException(exception, null);
         public static void LogException(Exception exception, Object context)
         {
             if (exception == null) { Write(LogType.Exception, "Null", ""); return; }
             Write(LogType.Exception, exception.GetType().Name + ": " + exception.Message, exception.StackTrace);
         }
-        public static void Assert(bool condition) { if (!condition) Write(LogType.Assert, "Assertion failed", ""); }
-        public static void Assert(bool condition, object message) { if (!condition) Write(LogType.Assert, Text(message), ""); }
-        public static void DrawRay(Vector3 start, Vector3 dir) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0f, bool depthTest = true) { }
-        public static void DrawLine(Vector3 start, Vector3 end) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0f, bool depthTest = true) { }
-        public static void Break() { }
     }
 }

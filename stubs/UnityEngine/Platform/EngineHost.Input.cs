@@ -5,9 +5,7 @@ namespace UnityEngine
     {
         // Down during the next frame (GetKeyDown and GetKey true), released after it (GetKeyUp true the frame after).
         public static void PressKey(KeyCode key) => Input.Press(key);
-        public static void HoldKey(KeyCode key, bool down) => Input.Hold(key, down);
         public static void MoveMouse(float dx, float dy) => Input.Move(dx, dy);
-        public static void SetMousePosition(float x, float y) => Input.SetMousePosition(new Vector2(x, y));
         public static void SetMouseButton(int button, bool down) => Input.Hold(KeyCode.Mouse0 + button, down);
         public static void Scroll(float delta) => Input.AddScroll(delta);
         // Touches seen by Input.touchCount/GetTouch during the next frame only.

@@ -5,19 +5,13 @@ using System.Collections.Generic;
 namespace UnityEngine
 {
     public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
-    public enum TouchType { Direct = 0, Indirect = 1, Stylus = 2 }
 
     public struct Touch
     {
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 rawPosition { get; set; }
         public Vector2 deltaPosition { get; set; }
-        public float deltaTime { get; set; }
-        public int tapCount { get; set; }
         public TouchPhase phase { get; set; }
-        public float pressure { get; set; }
-        public TouchType type { get; set; }
     }
 
     public static class Input
@@ -73,7 +67,6 @@ namespace UnityEngine
             else if (held.Remove(key)) up.Add(key);
         }
         internal static void Move(float dx, float dy) { EnsureHooked(); mousePos += new Vector3(dx, dy, 0f); mouseDelta += new Vector2(dx, dy); }
-        internal static void SetMousePosition(Vector2 p) { EnsureHooked(); mouseDelta += p - (Vector2)mousePos; mousePos = p; }
         internal static void AddScroll(float delta) { EnsureHooked(); scrollDelta += new Vector2(0f, delta); }
         internal static void SetTouches(Touch[] t) { EnsureHooked(); touches = t ?? Array.Empty<Touch>(); }
         internal static Vector2 MouseDelta { get { EnsureHooked(); return mouseDelta; } }
@@ -85,11 +78,6 @@ namespace UnityEngine
         public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
         public static bool anyKey { get { EnsureHooked(); return held.Count > 0; } }
-        public static bool anyKeyDown { get { EnsureHooked(); return down.Count > 0; } }
-        public static bool mousePresent => true;
-        public static bool touchSupported => false;
-        public static bool multiTouchEnabled { get; set; } = true;
-        public static bool simulateMouseWithTouches { get; set; } = true;
         public static Vector3 mousePosition { get { EnsureHooked(); return mousePos; } }
         public static Vector2 mouseScrollDelta { get { EnsureHooked(); return scrollDelta; } }
         public static int touchCount { get { EnsureHooked(); return touches.Length; } }
@@ -99,22 +87,5 @@ namespace UnityEngine
             if (index < 0 || index >= touches.Length) throw new ArgumentException("Index out of bounds.");
             return touches[index];
         }
-
-        public static float GetAxisRaw(string axisName)
-        {
-            EnsureHooked();
-            float Keys(KeyCode neg, KeyCode altNeg, KeyCode pos, KeyCode altPos)
-                => (held.Contains(pos) || held.Contains(altPos) ? 1f : 0f) - (held.Contains(neg) || held.Contains(altNeg) ? 1f : 0f);
-            return axisName switch
-            {
-                "Mouse X" => mouseDelta.x * 0.1f,
-                "Mouse Y" => mouseDelta.y * 0.1f,
-                "Mouse ScrollWheel" => scrollDelta.y * 0.1f,
-                "Horizontal" => Keys(KeyCode.LeftArrow, KeyCode.A, KeyCode.RightArrow, KeyCode.D),
-                "Vertical" => Keys(KeyCode.DownArrow, KeyCode.S, KeyCode.UpArrow, KeyCode.W),
-                _ => throw new ArgumentException("Input Axis " + axisName + " is not setup.\n To change the input settings use: Edit -> Settings -> Input"),
-            };
-        }
-        public static float GetAxis(string axisName) => GetAxisRaw(axisName);
     }
 }

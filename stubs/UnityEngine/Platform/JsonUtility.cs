@@ -34,17 +34,6 @@ namespace UnityEngine
             return sw.ToString();
         }
 
-        public static T FromJson<T>(string json) => (T)FromJson(json, typeof(T));
-        public static object FromJson(string json, Type type)
-        {
-            if (type == null) throw new ArgumentNullException(nameof(type));
-            if (typeof(Object).IsAssignableFrom(type)) throw new ArgumentException($"Cannot deserialize JSON to new instances of type '{type.Name}.'");
-            object o = type == typeof(string) ? "" : Activator.CreateInstance(type, true);
-            if (string.IsNullOrWhiteSpace(json)) return o;
-            Populate(json, o);
-            return o;
-        }
-
         public static void FromJsonOverwrite(string json, object objectToOverwrite)
         {
             if (objectToOverwrite == null) throw new ArgumentNullException(nameof(objectToOverwrite));

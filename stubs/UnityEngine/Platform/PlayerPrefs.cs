@@ -6,8 +6,6 @@ using Newtonsoft.Json;
 
 namespace UnityEngine
 {
-    public class PlayerPrefsException : Exception { public PlayerPrefsException(string error) : base(error) { } }
-
     public static class PlayerPrefs
     {
         sealed class Store
@@ -55,13 +53,8 @@ namespace UnityEngine
 
         public static void SetInt(string key, int value) => Set(s => s.ints, key, value);
         public static void SetFloat(string key, float value) => Set(s => s.floats, key, value);
-        public static void SetString(string key, string value) => Set(s => s.strings, key, value ?? "");
         public static int GetInt(string key, int defaultValue = 0) => Get(s => s.ints, key, defaultValue);
         public static float GetFloat(string key, float defaultValue = 0f) => Get(s => s.floats, key, defaultValue);
-        public static string GetString(string key, string defaultValue = "") => Get(s => s.strings, key, defaultValue);
-        public static bool HasKey(string key) { lock (gate) { var d = Data; return d.ints.ContainsKey(key) || d.floats.ContainsKey(key) || d.strings.ContainsKey(key); } }
-        public static void DeleteKey(string key) { lock (gate) { var d = Data; d.ints.Remove(key); d.floats.Remove(key); d.strings.Remove(key); Save(); } }
-        public static void DeleteAll() { lock (gate) { store = new Store(); loadedFrom = FilePath; Save(); } }
         public static void Save()
         {
             lock (gate)

@@ -4,7 +4,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using Newtonsoft.Json.Linq;
 
 namespace UnityEngine
@@ -12,11 +11,7 @@ namespace UnityEngine
     public class TextAsset : Object
     {
         readonly string m_Text;
-        public TextAsset() : this("") { }
         public TextAsset(string text) { m_Text = text ?? ""; }
-        public string text => m_Text;
-        public byte[] bytes => System.Text.Encoding.UTF8.GetBytes(m_Text);
-        public long dataSize => bytes.LongLength;
         public override string ToString() => m_Text;
     }
 
@@ -28,7 +23,6 @@ namespace UnityEngine
         public static string Folder => Path.Combine(AppContext.BaseDirectory, "Resources");
 
         public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
-        public static Object Load(string path) => Load(path, typeof(Object));
         public static Object Load(string path, Type systemTypeInstance)
         {
             if (string.IsNullOrEmpty(path)) return null;
@@ -64,22 +58,5 @@ namespace UnityEngine
             }
             return null;
         }
-
-        public static T[] LoadAll<T>(string path) where T : Object => LoadAll(path, typeof(T)).Cast<T>().ToArray();
-        public static Object[] LoadAll(string path, Type systemTypeInstance)
-        {
-            string dir = Path.Combine(Folder, path ?? "");
-            if (!Directory.Exists(dir)) return Array.Empty<Object>();
-            return Directory.GetFiles(dir, "*.json").OrderBy(f => f, StringComparer.Ordinal)
-                .Select(f => Load(Path.GetRelativePath(Folder, f)[..^5].Replace('\\', '/'), systemTypeInstance))
-                .Where(o => o != null).ToArray();
-        }
-
-        public static void UnloadAsset(Object assetToUnload)
-        {
-            foreach (var k in cache.Where(kv => ReferenceEquals(kv.Value, assetToUnload)).Select(kv => kv.Key).ToList()) cache.Remove(k);
-        }
-
-        public static void ClearCache() => cache.Clear();
     }
 }
