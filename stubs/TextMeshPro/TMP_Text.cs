@@ -29,14 +29,7 @@ namespace TMPro
         [SerializeField] protected int m_maxVisibleCharacters = 99999;
 
         public virtual string text { get => m_text; set => m_text = value; }
-        public void SetText(string sourceText) => text = sourceText;
         public FontStyles fontStyle { get => m_fontStyle; set => m_fontStyle = value; }
-        public float fontSize { get => m_fontSize; set => m_fontSize = value; }
-        public TextAlignmentOptions alignment { get => m_textAlignment; set => m_textAlignment = value; }
-        public bool enableAutoSizing { get => m_enableAutoSizing; set => m_enableAutoSizing = value; }
-        public bool richText { get => m_isRichText; set => m_isRichText = value; }
-        public int maxVisibleCharacters { get => m_maxVisibleCharacters; set => m_maxVisibleCharacters = value; }
-        public void ForceMeshUpdate(bool ignoreActiveState = false, bool forceTextReparsing = false) { }
 
         public string HostDescribe()
         {

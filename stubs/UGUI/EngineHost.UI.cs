@@ -63,16 +63,6 @@ namespace UnityEngine
             return true;
         }
 
-        // What Return does in a focused input field, now: onSubmit then onEndEdit. Types text first when given.
-        public static bool Submit(GameObject go, string text = null)
-        {
-            var f = UIComponent<TMP_InputField>(go, nameof(Submit));
-            if (text != null && !Type(go, text)) return false;
-            if (!f.isFocused) { Debug.LogWarning($"EngineHost.Submit: input field '{go.name}' is not focused"); return false; }
-            f.SubmitNow();
-            return true;
-        }
-
         // Clicks the TMP_Dropdown on go and picks option index (onValueChanged when it changes).
         public static bool SelectDropdown(GameObject go, int index)
         {

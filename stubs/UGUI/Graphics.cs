@@ -13,9 +13,7 @@ namespace UnityEngine
         [SerializeField] private Camera m_Camera;
         [SerializeField] private int m_SortingOrder;
         [SerializeField] private bool m_OverrideSorting;
-        public RenderMode renderMode { get => m_RenderMode; set => m_RenderMode = value; }
         public Camera worldCamera { get => m_Camera; set => m_Camera = value; }
-        public int sortingOrder { get => m_SortingOrder; set => m_SortingOrder = value; }
         public bool overrideSorting { get => m_OverrideSorting; set => m_OverrideSorting = value; }
         public static void ForceUpdateCanvases() { }
     }
@@ -30,7 +28,6 @@ namespace UnityEngine
         public float alpha { get => m_Alpha; set => m_Alpha = Mathf.Clamp01(value); }
         public bool interactable { get => m_Interactable; set => m_Interactable = value; }
         public bool blocksRaycasts { get => m_BlocksRaycasts; set => m_BlocksRaycasts = value; }
-        public bool ignoreParentGroups { get => m_IgnoreParentGroups; set => m_IgnoreParentGroups = value; }
 
         // Walks the enabled groups from go upwards until one ignores its parents; false if any says no.
         internal static bool Allows(GameObject go, bool interaction)
@@ -64,15 +61,8 @@ namespace UnityEngine.UI
         [SerializeField] private bool m_RaycastTarget = true;
         [System.NonSerialized] private float m_CrossFadeAlpha = 1f;
         public virtual Color color { get => m_Color; set => m_Color = value; }
-        public virtual bool raycastTarget { get => m_RaycastTarget; set => m_RaycastTarget = value; }
-        public RectTransform rectTransform => transform as RectTransform;
-        public Canvas canvas => GetComponentInParent<Canvas>();
         // No tweening: the renderer alpha (what Toggle's checkmark uses) is set at once.
         public virtual void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) => m_CrossFadeAlpha = alpha;
-        internal float crossFadeAlpha => m_CrossFadeAlpha;
-        public virtual void SetAllDirty() { }
-        public virtual void SetVerticesDirty() { }
-        public virtual void SetMaterialDirty() { }
 
         internal string DescribeState()
         {
@@ -87,7 +77,6 @@ namespace UnityEngine.UI
     public abstract class MaskableGraphic : Graphic
     {
         [SerializeField] private bool m_Maskable = true;
-        public bool maskable { get => m_Maskable; set => m_Maskable = value; }
     }
 
     public class Image : MaskableGraphic, IHostDescribable
@@ -104,19 +93,6 @@ namespace UnityEngine.UI
         public Sprite sprite { get => m_Sprite; set => m_Sprite = value; }
         public Sprite overrideSprite { get => activeSprite; set => m_OverrideSprite = value; }
         private Sprite activeSprite => m_OverrideSprite != null ? m_OverrideSprite : m_Sprite;
-        public Type type { get => m_Type; set => m_Type = value; }
-        public bool preserveAspect { get => m_PreserveAspect; set => m_PreserveAspect = value; }
-        public FillMethod fillMethod { get => m_FillMethod; set => m_FillMethod = value; }
-        public float fillAmount { get => m_FillAmount; set => m_FillAmount = Mathf.Clamp01(value); }
-
-        public virtual void SetNativeSize()
-        {
-            var s = activeSprite;
-            var rt = rectTransform;
-            if (s == null || rt == null) return;
-            rt.anchorMax = rt.anchorMin;
-            rt.sizeDelta = new Vector2(s.rect.width, s.rect.height);
-        }
 
         public string HostDescribe()
         {

@@ -22,14 +22,6 @@ namespace UnityEngine.UI
 
         public RectTransform content { get => m_Content; set => m_Content = value; }
         public RectTransform viewport { get => m_Viewport; set => m_Viewport = value; }
-        public bool horizontal { get => m_Horizontal; set => m_Horizontal = value; }
-        public bool vertical { get => m_Vertical; set => m_Vertical = value; }
-        public MovementType movementType { get => m_MovementType; set => m_MovementType = value; }
-        public bool inertia { get => m_Inertia; set => m_Inertia = value; }
-        public float scrollSensitivity { get => m_ScrollSensitivity; set => m_ScrollSensitivity = value; }
-        public ScrollRectEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
-        public Vector2 velocity { get => m_Velocity; set => m_Velocity = value; }
-        public void StopMovement() => m_Velocity = Vector2.zero;
 
         private RectTransform viewRect => m_Viewport != null ? m_Viewport : transform as RectTransform;
 
@@ -97,20 +89,13 @@ namespace UnityEngine.UI
         [SerializeField] private bool m_IgnoreLayout;
         [SerializeField] private float m_MinWidth = -1f, m_MinHeight = -1f, m_PreferredWidth = -1f, m_PreferredHeight = -1f, m_FlexibleWidth = -1f, m_FlexibleHeight = -1f;
         [SerializeField] private int m_LayoutPriority = 1;
-        public virtual bool ignoreLayout { get => m_IgnoreLayout; set => m_IgnoreLayout = value; }
-        public virtual float minWidth { get => m_MinWidth; set => m_MinWidth = value; }
-        public virtual float minHeight { get => m_MinHeight; set => m_MinHeight = value; }
         public virtual float preferredWidth { get => m_PreferredWidth; set => m_PreferredWidth = value; }
         public virtual float preferredHeight { get => m_PreferredHeight; set => m_PreferredHeight = value; }
-        public virtual float flexibleWidth { get => m_FlexibleWidth; set => m_FlexibleWidth = value; }
-        public virtual float flexibleHeight { get => m_FlexibleHeight; set => m_FlexibleHeight = value; }
-        public virtual int layoutPriority { get => m_LayoutPriority; set => m_LayoutPriority = value; }
     }
 
     // No layout groups are stood in for, so there is nothing to rebuild.
     public static class LayoutRebuilder
     {
         public static void ForceRebuildLayoutImmediate(RectTransform layoutRoot) { }
-        public static void MarkLayoutForRebuild(RectTransform rect) { }
     }
 }

@@ -8,7 +8,6 @@ namespace UnityEngine
 
     public class Avatar : Object
     {
-        public bool isHuman { get; set; } = true;
     }
 
     public class Animator : Behaviour, IHostDescribable
@@ -19,17 +18,11 @@ namespace UnityEngine
         Dictionary<string, float> _floats, _velocities;
         Dictionary<string, bool> _bools;
         Dictionary<string, int> _ints;
-        [System.NonSerialized] public string lastPlayedState;
 
         Dictionary<string, float> Floats => _floats ??= new Dictionary<string, float>();
         Dictionary<string, float> Velocities => _velocities ??= new Dictionary<string, float>();
         Dictionary<string, bool> Bools => _bools ??= new Dictionary<string, bool>();
         Dictionary<string, int> Ints => _ints ??= new Dictionary<string, int>();
-
-        public RuntimeAnimatorController runtimeAnimatorController { get => m_Controller; set => m_Controller = value; }
-        public Avatar avatar { get => m_Avatar; set => m_Avatar = value; }
-        public float speed { get => m_Speed; set => m_Speed = value; }
-        public bool isHuman => m_Avatar != null && m_Avatar.isHuman;
 
         public float GetFloat(string name) => Floats.TryGetValue(name, out var v) ? v : 0f;
         public void SetFloat(string name, float value) { Floats[name] = value; Velocities[name] = 0f; }
@@ -42,14 +35,6 @@ namespace UnityEngine
             Floats[name] = Mathf.SmoothDamp(GetFloat(name), value, ref vel, dampTime, Mathf.Infinity, deltaTime);
             Velocities[name] = vel;
         }
-
-        public bool GetBool(string name) => Bools.TryGetValue(name, out var v) && v;
-        public void SetBool(string name, bool value) => Bools[name] = value;
-        public int GetInteger(string name) => Ints.TryGetValue(name, out var v) ? v : 0;
-        public void SetInteger(string name, int value) => Ints[name] = value;
-        public void SetTrigger(string name) => Bools[name] = true;
-        public void ResetTrigger(string name) => Bools[name] = false;
-        public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) => lastPlayedState = stateName;
 
         public string HostDescribe()
             => "animator" + string.Concat(Floats.Select(kv => $" {kv.Key}={kv.Value:0.###}")) + string.Concat(Bools.Select(kv => $" {kv.Key}={kv.Value}"))

@@ -5,8 +5,6 @@ namespace UnityEngine
     {
         [SerializeField] int m_Samples, m_Channels = 1, m_Frequency = 44100;
         public int samples => m_Samples;
-        public int channels => m_Channels;
-        public int frequency => m_Frequency;
         public float length => m_Frequency > 0 ? (float)m_Samples / m_Frequency : 0f;
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
@@ -25,12 +23,6 @@ namespace UnityEngine
         bool _playing;
         float _playEnd, _oneShotEnd;
 
-        public AudioClip clip { get => m_Clip; set => m_Clip = value; }
-        public float volume { get => m_Volume; set => m_Volume = Mathf.Clamp01(value); }
-        public float pitch { get => m_Pitch; set => m_Pitch = value; }
-        public bool loop { get => m_Loop; set => m_Loop = value; }
-        public bool mute { get => m_Mute; set => m_Mute = value; }
-        public bool playOnAwake { get => m_PlayOnAwake; set => m_PlayOnAwake = value; }
         public bool isPlaying => (_playing && (m_Loop || Time.time < _playEnd)) || Time.time < _oneShotEnd;
 
         float EndOf(AudioClip c) => Time.time + c.length / Mathf.Max(Mathf.Abs(m_Pitch), 1e-3f);
@@ -42,15 +34,6 @@ namespace UnityEngine
             return false;
         }
 
-        public void Play()
-        {
-            if (m_Clip == null || !CanPlay()) return;
-            _playing = true;
-            _playEnd = EndOf(m_Clip);
-            lastPlayedClip = m_Clip;
-            playCount++;
-        }
-
         public void PlayOneShot(AudioClip clip, float volumeScale = 1f)
         {
             if (clip == null || !CanPlay()) return;
@@ -58,8 +41,6 @@ namespace UnityEngine
             lastPlayedClip = clip;
             playCount++;
         }
-
-        public void Stop() { _playing = false; _oneShotEnd = 0f; }
 
         public string HostDescribe() => "audio last played: " + (lastPlayedClip == null ? "(none)" : lastPlayedClip.name) + (isPlaying ? " [playing]" : "");
     }

@@ -23,10 +23,6 @@ namespace UnityEngine
         }
 
         public float fieldOfView { get => m_FieldOfView; set => m_FieldOfView = Mathf.Clamp(value, 1e-5f, 179f); }
-        public float nearClipPlane { get => m_NearClip; set => m_NearClip = value; }
-        public float farClipPlane { get => m_FarClip; set => m_FarClip = value; }
-        public float depth { get => m_Depth; set => m_Depth = value; }
-        public int cullingMask { get => m_CullingMask; set => m_CullingMask = value; }
 
         public string HostDescribe() => $"camera at {Vec(transform.position)} rot {Vec(transform.eulerAngles)} fov={m_FieldOfView:0.#}";
         internal static string Vec(Vector3 v) => $"({v.x:0.##}, {v.y:0.##}, {v.z:0.##})";
@@ -40,10 +36,6 @@ namespace UnityEngine
         [SerializeField] LightShadows m_Shadows;
 
         public LightType type { get => m_Type; set => m_Type = value; }
-        public float intensity { get => m_Intensity; set => m_Intensity = value; }
-        public float range { get => m_Range; set => m_Range = value; }
-        public Color color { get => m_Color; set => m_Color = value; }
-        public LightShadows shadows { get => m_Shadows; set => m_Shadows = value; }
 
         public string HostDescribe() => $"{m_Type} light {(enabled ? "on" : "off")} intensity={m_Intensity:0.##} {Renderer.Hex(m_Color)}" + (m_Type == LightType.Directional ? " rot " + Camera.Vec(transform.eulerAngles) : "");
     }
@@ -54,9 +46,6 @@ namespace UnityEngine
         [SerializeField] ReflectionProbeMode m_Mode;
         [SerializeField] ReflectionProbeRefreshMode m_RefreshMode;
         [System.NonSerialized] public int renderCount;
-
-        public ReflectionProbeMode mode { get => m_Mode; set => m_Mode = value; }
-        public ReflectionProbeRefreshMode refreshMode { get => m_RefreshMode; set => m_RefreshMode = value; }
 
         public int RenderProbe() { renderCount++; return ++s_NextRenderId; }
 

@@ -38,8 +38,6 @@ namespace UnityEngine
     {
         [SerializeField] Vector3 m_Center;
         [SerializeField] float m_Radius = 0.5f;
-        public Vector3 center { get => m_Center; set => m_Center = value; }
-        public float radius { get => m_Radius; set => m_Radius = value; }
         protected override Bounds WorldBounds()
         {
             Vector3 s = transform.lossyScale;
@@ -54,10 +52,6 @@ namespace UnityEngine
         [SerializeField] float m_Radius = 0.5f;
         [SerializeField] float m_Height = 2f;
         [SerializeField] int m_Direction = 1;
-        public Vector3 center { get => m_Center; set => m_Center = value; }
-        public float radius { get => m_Radius; set => m_Radius = value; }
-        public float height { get => m_Height; set => m_Height = value; }
-        public int direction { get => m_Direction; set => m_Direction = value; }
         protected override Bounds WorldBounds()
         {
             float d = 2 * m_Radius, l = Mathf.Max(m_Height, d);

@@ -73,12 +73,7 @@ namespace UnityEngine
 
         public Color GetColor(string name) => Colors.TryGetValue(name, out var c) ? c : default;
         public void SetColor(string name, Color value) => Colors[name] = value;
-        public float GetFloat(string name) => Floats.TryGetValue(name, out var f) ? f : 0f;
-        public void SetFloat(string name, float value) => Floats[name] = value;
         public Texture GetTexture(string name) => Textures.TryGetValue(name, out var t) ? t : null;
         public void SetTexture(string name, Texture value) => Textures[name] = value;
-        public void EnableKeyword(string keyword) => Keywords.Add(keyword);
-        public void DisableKeyword(string keyword) => Keywords.Remove(keyword);
-        public bool IsKeywordEnabled(string keyword) => Keywords.Contains(keyword);
     }
 }

@@ -14,7 +14,6 @@ namespace UnityEngine
     {
         [SerializeField] Mesh m_Mesh;
         public Mesh sharedMesh { get => m_Mesh; set => m_Mesh = value; }
-        public Mesh mesh { get => m_Mesh; set => m_Mesh = value; }
     }
 
     public class Renderer : Component, IHostDescribable
@@ -37,12 +36,7 @@ namespace UnityEngine
         }
         public Material[] sharedMaterials { get => (Material[])Mats.Clone(); set => m_Materials = value == null ? new Material[0] : (Material[])value.Clone(); }
 
-        // Reading material(s) replaces each shared material with this renderer's own copy "<name> (Instance)", once.
-        public Material material
-        {
-            get => Mats.Length > 0 ? Instance(0) : null;
-            set { sharedMaterial = value; if (value != null) Owned.Add(value); }
-        }
+        // Reading materials replaces each shared material with this renderer's own copy "<name> (Instance)", once.
         public Material[] materials
         {
             get { for (int i = 0; i < Mats.Length; i++) Instance(i); return (Material[])Mats.Clone(); }
@@ -102,9 +96,6 @@ namespace UnityEngine
         [SerializeField] Mesh m_Mesh;
         [SerializeField] Transform[] m_Bones = new Transform[0];
         [SerializeField] Transform m_RootBone;
-        public Mesh sharedMesh { get => m_Mesh; set => m_Mesh = value; }
-        public Transform[] bones { get => m_Bones; set => m_Bones = value; }
-        public Transform rootBone { get => m_RootBone; set => m_RootBone = value; }
         protected override Bounds DefaultLocalBounds() => m_Mesh != null ? m_Mesh.bounds : new Bounds(Vector3.zero, Vector3.zero);
     }
 
@@ -113,7 +104,6 @@ namespace UnityEngine
         [SerializeField] Sprite m_Sprite;
         [SerializeField] Color m_Color = Color.white;
         public Sprite sprite { get => m_Sprite; set => m_Sprite = value; }
-        public Color color { get => m_Color; set => m_Color = value; }
         protected override Bounds DefaultLocalBounds() => m_Sprite != null ? m_Sprite.bounds : new Bounds(Vector3.zero, Vector3.zero);
         public override string HostDescribe()
             => (enabled ? "" : "[renderer disabled] ") + "sprite: " + (m_Sprite == null ? "(none)" : m_Sprite.name) + " " + Hex(m_Color);

@@ -14,13 +14,10 @@ namespace UnityEngine
         [SerializeField] TextureWrapMode m_WrapMode;
         public virtual int width => m_Width;
         public virtual int height => m_Height;
-        public FilterMode filterMode { get => m_FilterMode; set => m_FilterMode = value; }
-        public TextureWrapMode wrapMode { get => m_WrapMode; set => m_WrapMode = value; }
     }
 
     public class Texture2D : Texture
     {
-        static Texture2D s_White;
         [SerializeField] TextureFormat m_Format;
         // RGBA bytes, row 0 at the bottom as in Unity.
         [SerializeField] byte[] m_Pixels;
@@ -30,19 +27,6 @@ namespace UnityEngine
         {
             m_Width = width; m_Height = height; m_Format = textureFormat;
             m_Pixels = new byte[width * height * 4];
-        }
-
-        public TextureFormat format => m_Format;
-
-        public static Texture2D whiteTexture
-        {
-            get
-            {
-                if (s_White != null) return s_White;
-                s_White = new Texture2D(4, 4, TextureFormat.RGBA32, false) { name = "UnityWhite" };
-                System.Array.Fill(s_White.m_Pixels, (byte)255);
-                return s_White;
-            }
         }
 
         // Replaces size and pixels with the decoded image; false (texture unchanged) when the bytes are not an image.
@@ -60,25 +44,6 @@ namespace UnityEngine
             return true;
         }
 
-        int Index(int x, int y) => (Mathf.Clamp(y, 0, m_Height - 1) * m_Width + Mathf.Clamp(x, 0, m_Width - 1)) * 4;
-
-        public Color GetPixel(int x, int y)
-        {
-            if (m_Width == 0 || m_Height == 0) return default;
-            int i = Index(x, y);
-            return new Color(m_Pixels[i] / 255f, m_Pixels[i + 1] / 255f, m_Pixels[i + 2] / 255f, m_Pixels[i + 3] / 255f);
-        }
-
-        public void SetPixel(int x, int y, Color color)
-        {
-            if (x < 0 || y < 0 || x >= m_Width || y >= m_Height) return;
-            int i = Index(x, y);
-            m_Pixels[i] = B(color.r); m_Pixels[i + 1] = B(color.g); m_Pixels[i + 2] = B(color.b); m_Pixels[i + 3] = B(color.a);
-        }
-
-        static byte B(float v) => (byte)System.Math.Round(System.Math.Clamp(v, 0f, 1f) * 255f);
-
-        public void Apply(bool updateMipmaps = true, bool makeNoLongerReadable = false) { }
     }
 
     public class Sprite : Object
@@ -89,9 +54,6 @@ namespace UnityEngine
         float _pixelsPerUnit = 100f;
 
         public Texture2D texture => _texture;
-        public Rect rect => _rect;
-        public Vector2 pivot => _pivot;
-        public float pixelsPerUnit => _pixelsPerUnit;
         public Bounds bounds => new Bounds(
             new Vector3((0.5f * _rect.width - _pivot.x) / _pixelsPerUnit, (0.5f * _rect.height - _pivot.y) / _pixelsPerUnit, 0f),
             new Vector3(_rect.width / _pixelsPerUnit, _rect.height / _pixelsPerUnit, 0f));
