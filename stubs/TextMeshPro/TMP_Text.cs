@@ -1,4 +1,4 @@
-// Stand-in for TextMesh Pro's text components (TMPro TMP_Text, TextMeshProUGUI, TextMeshPro, FontStyles, TextAlignmentOptions): text state, no mesh.
+// Stand-in for TextMesh Pro's text components (TMPro TMP_Text, TextMeshProUGUI, FontStyles, TextAlignmentOptions): text state, no mesh.
 using System;
 using UnityEngine;
 using UnityEngine.UI;
@@ -39,6 +39,4 @@ namespace TMPro
     }
 
     public class TextMeshProUGUI : TMP_Text { }
-
-    public class TextMeshPro : TMP_Text { }
 }

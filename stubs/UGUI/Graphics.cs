@@ -1,4 +1,4 @@
-// Stand-in for Unity's UI graphics (UnityEngine.UI Graphic/Image/GraphicRaycaster, UnityEngine Canvas/CanvasGroup): state only, nothing is drawn.
+// Stand-in for Unity's UI graphics (UnityEngine.UI Graphic/Image, UnityEngine Canvas/CanvasGroup): state only, nothing is drawn.
 using System.Collections.Generic;
 using UnityEngine.EventSystems;
 
@@ -101,10 +101,5 @@ namespace UnityEngine.UI
             if (m_Type == Type.Filled && m_FillAmount < 1f) d += $" fill {m_FillAmount:0.##}";
             return d == "image" ? null : d;
         }
-    }
-
-    public class GraphicRaycaster : UIBehaviour
-    {
-        public bool ignoreReversedGraphics = true;
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Collider, BoxCollider, SphereCollider, CapsuleCollider (PhysicsModule): shapes reduced to world axis-aligned bounds.
+// Stand-in for Unity's Collider and BoxCollider (PhysicsModule): shapes reduced to world axis-aligned bounds.
 namespace UnityEngine
 {
     public class Collider : Component
@@ -32,31 +32,5 @@ namespace UnityEngine
         public Vector3 center { get => m_Center; set => m_Center = value; }
         public Vector3 size { get => m_Size; set => m_Size = value; }
         protected override Bounds WorldBounds() => WorldBox(transform, m_Center, m_Size);
-    }
-
-    public class SphereCollider : Collider
-    {
-        [SerializeField] Vector3 m_Center;
-        [SerializeField] float m_Radius = 0.5f;
-        protected override Bounds WorldBounds()
-        {
-            Vector3 s = transform.lossyScale;
-            float r = m_Radius * Mathf.Max(Mathf.Abs(s.x), Mathf.Max(Mathf.Abs(s.y), Mathf.Abs(s.z)));
-            return new Bounds(transform.TransformPoint(m_Center), new Vector3(2 * r, 2 * r, 2 * r));
-        }
-    }
-
-    public class CapsuleCollider : Collider
-    {
-        [SerializeField] Vector3 m_Center;
-        [SerializeField] float m_Radius = 0.5f;
-        [SerializeField] float m_Height = 2f;
-        [SerializeField] int m_Direction = 1;
-        protected override Bounds WorldBounds()
-        {
-            float d = 2 * m_Radius, l = Mathf.Max(m_Height, d);
-            var size = m_Direction == 0 ? new Vector3(l, d, d) : m_Direction == 2 ? new Vector3(d, d, l) : new Vector3(d, l, d);
-            return WorldBox(transform, m_Center, size);
-        }
     }
 }
