@@ -8,7 +8,7 @@ namespace UnityEngine.UI
     [RequireComponent(typeof(RectTransform))]
     public class ScrollRect : UIBehaviour, IHostDescribable
     {
-        public enum MovementType { Unrestricted, Elastic, Clamped }
+        public enum MovementType { Elastic = 1 }
         [Serializable] public class ScrollRectEvent : UnityEvent<Vector2> { }
         [SerializeField] private RectTransform m_Content;
         [SerializeField] private bool m_Horizontal = true;

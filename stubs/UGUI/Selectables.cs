@@ -22,7 +22,7 @@ namespace UnityEngine.UI
 
     public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler, ISelectHandler, IDeselectHandler
     {
-        public enum Transition { None, ColorTint, SpriteSwap, Animation }
+        public enum Transition { ColorTint = 1 }
         [SerializeField] private Transition m_Transition = Transition.ColorTint;
         [SerializeField] private ColorBlock m_Colors = ColorBlock.defaultColorBlock;
         [SerializeField] private bool m_Interactable = true;
@@ -86,7 +86,7 @@ namespace UnityEngine.UI
 
     public class Toggle : Selectable, IPointerClickHandler, IHostDescribable
     {
-        public enum ToggleTransition { None, Fade }
+        public enum ToggleTransition { Fade = 1 }
         [Serializable] public class ToggleEvent : UnityEvent<bool> { }
         public ToggleTransition toggleTransition = ToggleTransition.Fade;
         public Graphic graphic;

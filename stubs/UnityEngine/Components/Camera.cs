@@ -1,10 +1,10 @@
 // Stand-in for Unity's Camera, Light and ReflectionProbe: their settings, Camera.main lookup and counted probe renders; nothing is rendered.
 namespace UnityEngine
 {
-    public enum LightType { Spot = 0, Directional = 1, Point = 2, Rectangle = 3, Disc = 4 }
-    public enum LightShadows { None = 0, Hard = 1, Soft = 2 }
-    public enum ReflectionProbeMode { Baked = 0, Realtime = 1, Custom = 2 }
-    public enum ReflectionProbeRefreshMode { OnAwake = 0, EveryFrame = 1, ViaScripting = 2 }
+    public enum LightType { Directional = 1, Point = 2 }
+    public enum LightShadows { None = 0 }
+    public enum ReflectionProbeMode { Baked = 0 }
+    public enum ReflectionProbeRefreshMode { OnAwake = 0 }
 
     public class Camera : Behaviour, IHostDescribable
     {
