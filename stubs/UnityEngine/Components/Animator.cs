@@ -6,9 +6,7 @@ namespace UnityEngine
 {
     public class RuntimeAnimatorController : Object { }
 
-    public class Avatar : Object
-    {
-    }
+    public class Avatar : Object { }
 
     public class Animator : Behaviour, IHostDescribable
     {
