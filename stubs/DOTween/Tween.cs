@@ -6,14 +6,12 @@ using UnityEngine;
 namespace DG.Tweening
 {
     public enum LoopType { Restart, Yoyo, Incremental }
-    public enum UpdateType { Normal, Late, Fixed, Manual }
 
     public abstract class Tween
     {
         public object target;
-        public object id;
         public bool isIndependentUpdate;
-        public TweenCallback onComplete, onUpdate, onKill, onStart, onPlay;
+        public TweenCallback onComplete, onUpdate, onKill, onStart;
         internal float delay, duration;
         internal int loops = 1;
         internal LoopType loopType;
@@ -85,12 +83,6 @@ namespace DG.Tweening
         }
     }
 
-    internal sealed class CallbackTween : Tween
-    {
-        internal CallbackTween(TweenCallback cb) { onComplete = cb; easeType = Ease.Linear; }
-        internal override void Apply(float inLoop, int loop) { }
-    }
-
     public sealed class Sequence : Tween
     {
         readonly List<(Tween tween, float at)> items = new List<(Tween, float)>();
@@ -108,7 +100,6 @@ namespace DG.Tweening
             duration = Math.Max(duration, at + t.delay + t.duration * t.LoopCount);
             return this;
         }
-        internal Sequence AddInterval(float seconds) { duration += seconds; return this; }
 
         internal override void Apply(float inLoop, int loop)
         {
