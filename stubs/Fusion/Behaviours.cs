@@ -16,7 +16,6 @@ namespace Fusion
         public NetworkObject Object { get; internal set; }
         public bool HasStateAuthority => Object != null && Object.HasStateAuthority;
         public bool HasInputAuthority => Object != null && Object.HasInputAuthority;
-        public PlayerRef StateAuthority => Object != null ? Object.StateAuthority : PlayerRef.None;
         public PlayerRef InputAuthority => Object != null ? Object.InputAuthority : PlayerRef.None;
         public virtual void Spawned() { }
         public virtual void Despawned(NetworkRunner runner, bool hasState) { }

@@ -2,12 +2,11 @@
 using System;
 using System.Collections.Generic;
 using Fusion.Sockets;
-using UnityEngine;
 
 namespace Fusion.Sockets
 {
     public enum NetDisconnectReason { Unknown, Requested, Timeout, SequenceOutOfBounds, SendWindowFull, ByRemote }
-    public enum NetConnectFailedReason { Timeout = 1, ServerFull = 2, ServerRefused = 3 }
+    public enum NetConnectFailedReason { Timeout = 1, ServerFull = 2 }
 
     public struct NetAddress
     {
@@ -17,34 +16,24 @@ namespace Fusion.Sockets
         public override string ToString() => IsValid ? $"{Host}:{Port}" : "[NetAddress:Invalid]";
     }
 
-    public struct ReliableKey { public int Key0, Key1, Key2, Key3; }
+    public struct ReliableKey { }
 }
 
 namespace Fusion
 {
-    public enum GameMode { Single = 1, Shared, Server, Host, Client, AutoHostOrClient }
+    public enum GameMode { Single = 1, Shared }
 
     public enum ShutdownReason
     {
-        Ok, Error, IncompatibleConfiguration, ServerInRoom, DisconnectedByPluginLogic, GameClosed, GameNotFound,
-        MaxCcuReached, InvalidRegion, GameIdAlreadyExists, GameIsFull, InvalidAuthentication, CustomAuthenticationFailed,
-        AuthenticationTicketExpired, PhotonCloudTimeout, AlreadyRunning, InvalidArguments, HostMigration,
-        ConnectionTimeout, ConnectionRefused, OperationTimeout, OperationCanceled
+        Ok, Error, DisconnectedByPluginLogic, GameIsFull, PhotonCloudTimeout, AlreadyRunning, ConnectionTimeout, ConnectionRefused,
+        OperationCanceled
     }
-
-    public interface INetworkSceneManager { }
-    public interface INetworkObjectProvider { }
-    public class NetworkSceneManagerDefault : MonoBehaviour, INetworkSceneManager { }
-    public class NetworkObjectProviderDefault : MonoBehaviour, INetworkObjectProvider { }
 
     public struct StartGameArgs
     {
         public GameMode GameMode;
         public string SessionName;
         public int? PlayerCount;
-        public INetworkSceneManager SceneManager;
-        public INetworkObjectProvider ObjectProvider;
-        public Action<NetworkRunner> OnGameStarted;
     }
 
     public class StartGameResult
@@ -57,7 +46,6 @@ namespace Fusion
 
     public class SessionInfo
     {
-        public bool IsValid { get; internal set; }
         public string Name { get; internal set; }
         public string Region { get; internal set; }
         public int PlayerCount { get; internal set; }
@@ -71,7 +59,7 @@ namespace Fusion
 
     public static class NetworkRunnerCallbackArgs
     {
-        public class ConnectRequest { public NetAddress RemoteAddress { get; internal set; } }
+        public class ConnectRequest { }
     }
 
     public interface INetworkRunnerCallbacks

@@ -25,9 +25,6 @@ namespace Fusion
             return player;
         }
 
-        public static PlayerRef JoinRemote(NetworkObject prefab, Action<NetworkObject> init = null) =>
-            JoinRemote(prefab != null ? prefab.gameObject : null, init);
-
         public static NetworkObject SpawnRemote(PlayerRef owner, GameObject prefab, Action<NetworkObject> init = null, Vector3? position = null, Quaternion? rotation = null) =>
             Require().SpawnFor(owner, prefab, position, rotation, owner, (r, no) => init?.Invoke(no));
 

@@ -14,7 +14,6 @@ namespace Fusion
         public string Method { get; internal set; }
         public RpcTargets Targets { get; internal set; }
         public PlayerRef? TargetPlayer { get; internal set; }
-        public PlayerRef Source { get; internal set; }
         public object[] Args { get; internal set; }
         public bool InvokedLocally { get; internal set; }
         public override string ToString() =>
@@ -40,16 +39,11 @@ namespace Fusion
 
         public readonly List<SentRpc> SentRpcs = new List<SentRpc>();
         public bool IsRunning { get; private set; }
-        public bool IsStarting => _starting != null;
-        public bool IsConnectedToServer => IsRunning && GameMode != GameMode.Single;
-        public bool IsSharedModeMasterClient => IsRunning;
         public PlayerRef LocalPlayer { get; private set; }
         public GameMode GameMode { get; private set; }
         public SessionInfo SessionInfo { get; private set; } = new SessionInfo();
-        public IEnumerable<PlayerRef> ActivePlayers => Players;
         public int TickRate => 60;
         public float DeltaTime => 1f / TickRate;
-        public int Tick { get; private set; }
 
         public Task<StartGameResult> StartGame(StartGameArgs args)
         {
@@ -83,7 +77,6 @@ namespace Fusion
                     return;
                 }
                 IsRunning = true;
-                Tick = 0;
                 _lastPlayerId = 0;
                 LocalPlayer = PlayerRef.FromIndex(++_lastPlayerId);
                 Players.Clear();
@@ -91,7 +84,6 @@ namespace Fusion
                 string region = PhotonAppSettings.Global.AppSettings?.FixedRegion;
                 SessionInfo = new SessionInfo
                 {
-                    IsValid = true,
                     Name = string.IsNullOrEmpty(_args.SessionName) ? Guid.NewGuid().ToString() : _args.SessionName,
                     Region = string.IsNullOrEmpty(region) ? FusionHost.BestRegion : region,
                     MaxPlayers = _args.PlayerCount.GetValueOrDefault() > 0 ? _args.PlayerCount.Value : DefaultPlayers,
@@ -103,7 +95,6 @@ namespace Fusion
                 if (GameMode != GameMode.Single) Raise(c => c.OnConnectedToServer(this));
                 Raise(c => c.OnPlayerJoined(this, LocalPlayer));
                 RegisterSceneObjects();
-                _args.OnGameStarted?.Invoke(this);
                 tcs.SetResult(new StartGameResult());
             }
             finally { EngineHost.EndWork(); }
@@ -164,7 +155,6 @@ namespace Fusion
                 return;
             }
             if (!IsRunning) return;
-            Tick++;
             RegisterSceneObjects();
             var live = new List<SimulationBehaviour>();
             foreach (var sb in GetComponents<SimulationBehaviour>())
@@ -222,14 +212,6 @@ namespace Fusion
                 if (no.IsValid && b != null) Safe(b.Spawned, b, "Spawned");
         }
 
-        public void Despawn(NetworkObject networkObject)
-        {
-            if (networkObject == null || networkObject.Runner != this || !Objects.Contains(networkObject)) return;
-            if (!networkObject.HasStateAuthority) { Debug.LogError($"[Fusion] Despawn of {networkObject.name} needs state authority."); return; }
-            DespawnCore(networkObject, true);
-            Destroy(networkObject.gameObject);
-        }
-
         internal void DespawnCore(NetworkObject no, bool hasState)
         {
             if (!Objects.Remove(no)) return;
@@ -265,9 +247,6 @@ namespace Fusion
 
         public NetworkObject GetPlayerObject(PlayerRef player) =>
             _playerObjects.TryGetValue(player, out var no) && no != null ? no : null;
-
-        public bool TryGetPlayerObject(PlayerRef player, out NetworkObject networkObject) =>
-            (networkObject = GetPlayerObject(player)) != null;
 
         public void AddCallbacks(params INetworkRunnerCallbacks[] callbacks)
         {

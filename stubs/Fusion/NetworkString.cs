@@ -5,10 +5,6 @@ namespace Fusion
 {
     public interface IFixedStorage { }
     public struct _16 : IFixedStorage { }
-    public struct _32 : IFixedStorage { }
-    public struct _64 : IFixedStorage { }
-    public struct _128 : IFixedStorage { }
-    public struct _256 : IFixedStorage { }
     public struct _512 : IFixedStorage { }
 
     [Serializable]

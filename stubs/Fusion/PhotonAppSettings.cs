@@ -3,8 +3,6 @@ namespace Fusion.Photon.Realtime
 {
     public class FusionAppSettings
     {
-        public string AppIdFusion = "";
-        public string AppVersion = "";
         public string FixedRegion;
     }
 

@@ -12,7 +12,6 @@ namespace Fusion
         public static PlayerRef FromIndex(int playerId) => new PlayerRef { _raw = playerId + 1 };
         public int PlayerId => _raw - 1;
         public bool IsNone => _raw == 0;
-        public bool IsRealPlayer => _raw > 0;
 
         public bool Equals(PlayerRef other) => _raw == other._raw;
         public override bool Equals(object obj) => obj is PlayerRef p && Equals(p);
