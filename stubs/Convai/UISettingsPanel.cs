@@ -5,11 +5,8 @@ namespace Convai.Scripts.Runtime.UI
 {
     public class UISettingsPanel : MonoBehaviour
     {
-        public bool IsVisible { get; private set; }
-
         public void ToggleSettingsPanel(bool show)
         {
-            IsVisible = show;
             var group = transform.childCount > 0 ? transform.GetChild(0).GetComponent<CanvasGroup>() : null;
             if (group == null) return;
             group.alpha = show ? 1f : 0f;

@@ -13,15 +13,12 @@ namespace Fusion.XR.Shared.Rig
         public HardwareHand rightHand;
         public HardwareHeadset headset;
         public float fadeDuration = 0.2f;
-        public float FadeLevel { get; private set; }
 
         public IEnumerator FadedCameraViewSwitch()
         {
-            for (float t = 0; t < fadeDuration; t += Time.deltaTime) { FadeLevel = Mathf.Clamp01(t / fadeDuration); yield return null; }
-            FadeLevel = 1f;
+            for (float t = 0; t < fadeDuration; t += Time.deltaTime) { yield return null; }
             yield return null;
-            for (float t = 0; t < fadeDuration; t += Time.deltaTime) { FadeLevel = 1f - Mathf.Clamp01(t / fadeDuration); yield return null; }
-            FadeLevel = 0f;
+            for (float t = 0; t < fadeDuration; t += Time.deltaTime) { yield return null; }
         }
     }
 

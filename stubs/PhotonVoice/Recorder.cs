@@ -13,7 +13,6 @@ namespace Photon.Voice
         public string Name { get; }
         public bool IsDefault { get; }
         DeviceInfo(bool isDefault) { IsDefault = isDefault; IDInt = 0; IDString = ""; Name = "[Default]"; useStringID = false; }
-        public DeviceInfo(int id, string name) { IDInt = id; IDString = ""; Name = name; IsDefault = false; useStringID = false; }
         public DeviceInfo(string id, string name) { IDInt = 0; IDString = id; Name = name; IsDefault = false; useStringID = true; }
         public DeviceInfo(string name) : this(name, name) { }
         public bool Equals(DeviceInfo o) => IsDefault == o.IsDefault && IDInt == o.IDInt && IDString == o.IDString && Name == o.Name;
@@ -40,21 +39,13 @@ namespace Photon.Voice.Unity
         [SerializeField] DeviceInfo microphoneDevice = DeviceInfo.Default;
 
         public bool TransmitEnabled { get => transmitEnabled; set => transmitEnabled = value; }
-        public bool RecordingEnabled { get => recordingEnabled; set { recordingEnabled = value; IsRecording = value; } }
-        public MicType MicrophoneType { get => microphoneType; set { if (microphoneType != value) { microphoneType = value; Restart(); } } }
         public DeviceInfo MicrophoneDevice { get => microphoneDevice; set { if (microphoneDevice != value) { microphoneDevice = value; Restart(); } } }
-        public bool DebugEchoMode { get => debugEchoMode; set => debugEchoMode = value; }
-        public bool VoiceDetection { get => voiceDetection; set => voiceDetection = value; }
-        public float VoiceDetectionThreshold { get => voiceDetectionThreshold; set => voiceDetectionThreshold = value; }
         public bool IsRecording { get; private set; }
-        public bool IsCurrentlyTransmitting => IsRecording && transmitEnabled;
         public int RestartCount { get; private set; }
 
         void Start() { if (recordingEnabled) IsRecording = true; }
         void Restart() { if (IsRecording) RestartRecording(); }
 
-        public void StartRecording() => RecordingEnabled = true;
-        public void StopRecording() => RecordingEnabled = false;
         public void RestartRecording(bool force = false)
         {
             if (!IsRecording && !force) return;

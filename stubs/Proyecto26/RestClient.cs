@@ -29,42 +29,26 @@ namespace Proyecto26
         public UploadHandler UploadHandler { get; set; }
         public Dictionary<string, string> Headers { get => headers ??= new Dictionary<string, string>(); set => headers = value; }
         public Dictionary<string, string> Params { get => parameters ??= new Dictionary<string, string>(); set => parameters = value; }
-        public UnityWebRequest Request { get; internal set; }
         public bool IsAborted { get; private set; }
-        public void Abort() { IsAborted = true; if (Request != null && !Request.isDone) Request.Abort(); }
     }
 
     public class ResponseHelper
     {
-        public UnityWebRequest Request { get; }
-        public long StatusCode { get; }
         public byte[] Data { get; }
         public string Text { get; }
-        public string Error { get; }
-        public Dictionary<string, string> Headers { get; }
         public ResponseHelper(UnityWebRequest request)
         {
-            Request = request;
-            StatusCode = request.responseCode;
             Data = request.downloadHandler?.data;
             try { Text = request.downloadHandler?.text; } catch (NotSupportedException) { }
-            Error = request.error;
-            Headers = request.GetResponseHeaders() ?? new Dictionary<string, string>();
         }
         public override string ToString() => Text;
     }
 
     public class RequestException : Exception
     {
-        public bool IsHttpError { get; }
-        public bool IsNetworkError { get; }
-        public long StatusCode { get; }
         public string ServerMessage { get; }
-        public string Response { get; }
-        public RequestException() { }
-        public RequestException(string message) : base(message) { }
         public RequestException(string message, bool isHttpError, bool isNetworkError, long statusCode, string response) : base(message)
-        { IsHttpError = isHttpError; IsNetworkError = isNetworkError; StatusCode = statusCode; ServerMessage = response; Response = response; }
+        { ServerMessage = response; }
     }
 
     public class RestClientRunner : MonoBehaviour { }
@@ -75,7 +59,6 @@ namespace Proyecto26
         static Dictionary<string, string> defaultHeaders, defaultParams;
         public static Dictionary<string, string> DefaultRequestHeaders { get => defaultHeaders ??= new Dictionary<string, string>(); set => defaultHeaders = value; }
         public static Dictionary<string, string> DefaultRequestParams { get => defaultParams ??= new Dictionary<string, string>(); set => defaultParams = value; }
-        public static void ClearDefaultHeaders() => DefaultRequestHeaders.Clear();
         public static void ClearDefaultParams() => DefaultRequestParams.Clear();
 
         static RestClientRunner Runner
@@ -93,10 +76,6 @@ namespace Proyecto26
         }
 
         public static void Request(RequestHelper options, Action<RequestException, ResponseHelper> callback) => Runner.StartCoroutine(Send(options, callback));
-        public static void Get(RequestHelper options, Action<RequestException, ResponseHelper> callback) { options.Method = UnityWebRequest.kHttpVerbGET; Request(options, callback); }
-        public static void Post(RequestHelper options, Action<RequestException, ResponseHelper> callback) { options.Method = UnityWebRequest.kHttpVerbPOST; Request(options, callback); }
-        public static void Put(RequestHelper options, Action<RequestException, ResponseHelper> callback) { options.Method = UnityWebRequest.kHttpVerbPUT; Request(options, callback); }
-        public static void Delete(RequestHelper options, Action<RequestException, ResponseHelper> callback) { options.Method = UnityWebRequest.kHttpVerbDELETE; Request(options, callback); }
 
         static UnityWebRequest Create(RequestHelper o)
         {
@@ -135,7 +114,6 @@ namespace Proyecto26
             {
                 using (var req = Create(o))
                 {
-                    o.Request = req;
                     yield return req.SendWebRequest();
                     var response = new ResponseHelper(req);
                     bool ok = req.result == UnityWebRequest.Result.Success || (req.isHttpError && o.IgnoreHttpException);

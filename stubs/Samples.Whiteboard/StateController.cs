@@ -8,14 +8,12 @@ namespace Samples.Whiteboard
     {
         T value;
         public event Action<T> OnValueChanged;
-        public T Previous { get; private set; }
         public T Value
         {
             get => value;
             set
             {
                 if (EqualityComparer<T>.Default.Equals(this.value, value)) return;
-                Previous = this.value;
                 this.value = value;
                 OnValueChanged?.Invoke(value);
             }

@@ -9,8 +9,8 @@ using Nethereum.Util;
 
 namespace Thirdweb
 {
-    public enum AuthProvider { Default, Google, Apple, Facebook, JWT, AuthEndpoint, Discord, Farcaster, Telegram, Siwe, Line, Guest, X, Coinbase, Github, Twitch, Steam, Backend }
-    public enum WalletProvider { PrivateKeyWallet, InAppWallet, WalletConnectWallet, MetaMaskWallet, EcosystemWallet }
+    public enum AuthProvider { Default, Google, Apple }
+    public enum WalletProvider { InAppWallet, WalletConnectWallet, EcosystemWallet }
 
     public class LinkedAccount
     {
@@ -19,9 +19,6 @@ namespace Thirdweb
         public class LinkedAccountDetails
         {
             public string Email { get; set; }
-            public string Address { get; set; }
-            public string Phone { get; set; }
-            public string Id { get; set; }
         }
     }
 
@@ -30,8 +27,6 @@ namespace Thirdweb
         Task<string> GetAddress();
         Task<List<LinkedAccount>> GetLinkedAccounts();
         Task<string> PersonalSign(string message);
-        Task<bool> IsConnected();
-        Task Disconnect();
     }
 
     // Private key = Keccak-256(UTF-8 email); signatures are EIP-191 personal_sign.
@@ -61,7 +56,7 @@ namespace Thirdweb
             string type = AuthProvider == AuthProvider.Default ? "email" : AuthProvider.ToString().ToLowerInvariant();
             return Task.FromResult(new List<LinkedAccount>
             {
-                new LinkedAccount { Type = type, Details = new LinkedAccount.LinkedAccountDetails { Email = Email, Id = Email } }
+                new LinkedAccount { Type = type, Details = new LinkedAccount.LinkedAccountDetails { Email = Email } }
             });
         }
         public Task<string> PersonalSign(string message)
@@ -70,20 +65,15 @@ namespace Thirdweb
             if (message == null) throw new ArgumentNullException(nameof(message));
             return Task.FromResult(new EthereumMessageSigner().EncodeUTF8AndSign(message, key));
         }
-        public Task<bool> IsConnected() => Task.FromResult(connected);
-        public Task Disconnect() { connected = false; return Task.CompletedTask; }
     }
 
     public class SmartWallet : LocalWallet
     {
-        public IThirdwebWallet PersonalWallet { get; }
-        public bool SponsorGas { get; }
-        public SmartWallet(LocalWallet personal, BigInteger chainId, bool sponsorGas) : base(personal, chainId) { PersonalWallet = personal; SponsorGas = sponsorGas; }
+        public SmartWallet(LocalWallet personal, BigInteger chainId, bool sponsorGas) : base(personal, chainId) { }
     }
 
     public class LoginPayloadData
     {
-        public string Type { get; set; } = "evm";
         public string Domain { get; set; }
         public string Address { get; set; }
         public string Statement { get; set; }

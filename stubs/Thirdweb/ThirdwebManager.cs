@@ -8,27 +8,22 @@ namespace Thirdweb.Unity
 {
     public class InAppWalletOptions
     {
-        public string Email, PhoneNumber, JwtOrPayload;
         public AuthProvider AuthProvider;
-        public InAppWalletOptions(string email = null, string phoneNumber = null, AuthProvider authprovider = AuthProvider.Default, string jwtOrPayload = null)
-        { Email = email; PhoneNumber = phoneNumber; AuthProvider = authprovider; JwtOrPayload = jwtOrPayload; }
+        public InAppWalletOptions(AuthProvider authprovider = AuthProvider.Default) { AuthProvider = authprovider; }
     }
 
     public class EcosystemWalletOptions
     {
-        public string EcosystemId, EcosystemPartnerId, Email, PhoneNumber, JwtOrPayload;
+        public string EcosystemId;
         public AuthProvider AuthProvider;
-        public EcosystemWalletOptions(string ecosystemId = null, string ecosystemPartnerId = null, string email = null, string phoneNumber = null,
-            AuthProvider authprovider = AuthProvider.Default, string jwtOrPayload = null)
-        { EcosystemId = ecosystemId; EcosystemPartnerId = ecosystemPartnerId; Email = email; PhoneNumber = phoneNumber; AuthProvider = authprovider; JwtOrPayload = jwtOrPayload; }
+        public EcosystemWalletOptions(string ecosystemId = null, AuthProvider authprovider = AuthProvider.Default)
+        { EcosystemId = ecosystemId; AuthProvider = authprovider; }
     }
 
     public class SmartWalletOptions
     {
         public bool SponsorGas;
-        public string FactoryAddress, AccountAddressOverride;
-        public SmartWalletOptions(bool sponsorGas, string factoryAddress = null, string accountAddressOverride = null)
-        { SponsorGas = sponsorGas; FactoryAddress = factoryAddress; AccountAddressOverride = accountAddressOverride; }
+        public SmartWalletOptions(bool sponsorGas) { SponsorGas = sponsorGas; }
     }
 
     public class WalletOptions
@@ -51,7 +46,6 @@ namespace Thirdweb.Unity
         public string BundleId;
         // The account the stand-in service signs in (its email derives the wallet key).
         public string AccountEmail = "player@example.com";
-        public IThirdwebWallet ActiveWallet { get; private set; }
         public int ConnectCount { get; private set; }
 
         void Awake() { Instance = this; }
@@ -80,7 +74,6 @@ namespace Thirdweb.Unity
                     throw new ArgumentException("EcosystemId is required for an ecosystem wallet");
                 IThirdwebWallet wallet = new LocalWallet(email, auth, options.Provider, options.ChainId);
                 if (options.SmartWalletOptions != null) wallet = new SmartWallet((LocalWallet)wallet, options.ChainId, options.SmartWalletOptions.SponsorGas);
-                ActiveWallet = wallet;
                 ConnectCount++;
                 return wallet;
             });
@@ -92,7 +85,6 @@ namespace Thirdweb.Unity
             return Work(() =>
             {
                 var smart = new SmartWallet(local, chainId, smartWalletOptions?.SponsorGas ?? false);
-                ActiveWallet = smart;
                 return smart;
             });
         }

@@ -8,7 +8,6 @@ namespace UnityEngine.Networking
     {
         public byte[] data { get; protected set; }
         public string contentType { get; set; }
-        public float progress => 1f;
         public virtual void Dispose() { }
     }
 
@@ -20,26 +19,20 @@ namespace UnityEngine.Networking
     public abstract class DownloadHandler : IDisposable
     {
         byte[] bytes;
-        public bool isDone { get; private set; }
-        public string error { get; private set; }
         public virtual byte[] data => bytes;
         public virtual string text => bytes == null ? null : Encoding.UTF8.GetString(bytes);
         internal void ReceiveData(byte[] received) { bytes = received; }
-        internal string Complete() { isDone = true; error = OnComplete(); return error; }
+        internal string Complete() => OnComplete();
         protected virtual string OnComplete() => null;
         public virtual void Dispose() { }
     }
 
-    public sealed class DownloadHandlerBuffer : DownloadHandler
-    {
-        public static string GetContent(UnityWebRequest www) => www?.downloadHandler?.text;
-    }
+    public sealed class DownloadHandlerBuffer : DownloadHandler { }
 
     public sealed class DownloadHandlerTexture : DownloadHandler
     {
         readonly bool readable;
         Texture2D tex;
-        public DownloadHandlerTexture() : this(false) { }
         public DownloadHandlerTexture(bool readable) { this.readable = readable; }
         public Texture2D texture => tex;
         public override string text => throw new NotSupportedException("DownloadHandlerTexture does not support text");
@@ -50,6 +43,5 @@ namespace UnityEngine.Networking
             tex = t;
             return null;
         }
-        public static Texture2D GetContent(UnityWebRequest www) => (www?.downloadHandler as DownloadHandlerTexture)?.texture;
     }
 }

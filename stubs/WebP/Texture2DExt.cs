@@ -3,7 +3,7 @@ using UnityEngine;
 
 namespace WebP
 {
-    public enum Error { Success, InvalidHeader, InvalidParam, OutOfMemory, BitstreamError, UnsupportedFeature, NotEnoughData }
+    public enum Error { Success, InvalidHeader, InvalidParam, BitstreamError, NotEnoughData }
 
     public static class Texture2DExt
     {
