@@ -19,11 +19,9 @@ namespace UnityEngine
         [SerializeField] float m_Volume = 1f, m_Pitch = 1f;
         [SerializeField] bool m_Loop, m_Mute, m_PlayOnAwake = true;
         [System.NonSerialized] public AudioClip lastPlayedClip;
-        [System.NonSerialized] public int playCount;
-        bool _playing;
-        float _playEnd, _oneShotEnd;
+        float _oneShotEnd;
 
-        public bool isPlaying => (_playing && (m_Loop || Time.time < _playEnd)) || Time.time < _oneShotEnd;
+        public bool isPlaying => Time.time < _oneShotEnd;
 
         float EndOf(AudioClip c) => Time.time + c.length / Mathf.Max(Mathf.Abs(m_Pitch), 1e-3f);
 
@@ -39,7 +37,6 @@ namespace UnityEngine
             if (clip == null || !CanPlay()) return;
             _oneShotEnd = Mathf.Max(_oneShotEnd, EndOf(clip));
             lastPlayedClip = clip;
-            playCount++;
         }
 
         public string HostDescribe() => "audio last played: " + (lastPlayedClip == null ? "(none)" : lastPlayedClip.name) + (isPlaying ? " [playing]" : "");
