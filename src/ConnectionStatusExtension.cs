@@ -258,8 +258,8 @@ public class ConnectionStatusExtension : MonoBehaviour, INetworkRunnerCallbacks
         ShowOnly(connectionLostPanel);
 
         if (CursorController.Instance) { CursorController.Instance.SetCursorState(true);}
-        // Freezes scaled time after shutdown; nothing here resets it, so timeScale stays 0 through
-        // scene loads until set elsewhere.
+        // Freezes scaled time after shutdown; timeScale stays 0 through scene loads until the next
+        // session starts (NetworkSessionStarter).
         Time.timeScale = 0;
     }
 

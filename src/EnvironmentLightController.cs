@@ -17,10 +17,11 @@ public class EnvironmentLightController : MonoBehaviour
     public static EnvironmentLightController Instance { get; private set; }
     void Awake()
     {
-        // A second instance destroys its whole GameObject, so the first one survives across scene
-        // loads.
+        // A second instance hands its scene's lamps and probes to the first and destroys its whole
+        // GameObject, so the first one survives across scene loads.
         if (Instance != null && Instance != this)
         {
+            Instance.RegisterFromScene(gameObject.scene);
             Destroy(gameObject);
             return;
         }

@@ -50,6 +50,8 @@ public class NetworkSessionStarter : MonoBehaviour
             return;
         }
 
+        // A shutdown freezes scaled time (ConnectionStatusExtension); a started session runs on normal time.
+        Time.timeScale = 1f;
         Debug.Log($"[NetworkSessionStarter] Joined session {roomProperty.RoomName} as player {Runner.LocalPlayer.PlayerId}");
 
         if (playerPrefab == null)

@@ -26,6 +26,8 @@ public class SceneSessionManager : MonoBehaviour
         // network steps and only loads the scene.
         var isOfflineSession = string.IsNullOrWhiteSpace(sessionName)
         || sessionName.Equals("OfflineSession", StringComparison.OrdinalIgnoreCase);
+        // The scene's session starter reads it to start a Single (local) or a Shared session.
+        GlobalGameManager.Instance.RoomProperty.SetRoomStatus(isOfflineSession);
 
         if (BackgroundDownloadHandler.Instance)
             BackgroundDownloadHandler.Instance.CancelBackgroundDownloads();

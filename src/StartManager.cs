@@ -31,6 +31,8 @@ public class StartManager : MonoBehaviour
     private void Start()
     {
         SetRegionPanel(false);
+        // The menu's routes name online sessions; an offline one is set on the way (SceneSessionManager).
+        GlobalGameManager.Instance.RoomProperty.SetRoomStatus(false);
     }
 
     public void OnConnectToLobby()

@@ -249,6 +249,9 @@ public class TabletSettingsController : MonoBehaviour
         currentResolutionIndex = PlayerPrefs.GetInt("Resolution", 0);
         currentInputIndex = PlayerPrefs.GetInt("InputDevice", 0);
 
+        // TabletUIManager loads and applies the settings before this panel's Start reads the devices.
+        micDevices = Microphone.devices;
+
         // Default to the first device if none exists
         if (micDevices != null && micDevices.Length > 0)
         {

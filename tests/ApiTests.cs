@@ -88,16 +88,18 @@ public class ApiTests : GameTest
     {
         string bad = null, network = null;
         List<Dictionary<string, string>> rows = null;
-        API.APIResponse<ProductsWebResponse> products = null;
+        API.APIResponse<ProductsWebResponse> products = null, harbor = null;
         Idle(() =>
         {
             GetProducts(r => products = r);
+            GetProducts(r => harbor = r, new ProductsWebQuery { brand = "Harbor Outfitters" });
             ExecuteAPIRequest<AccountData>(getProducts, null, null, e => bad = e, null, null, _ => "{bad");
             ExecuteAPIRequest<List<Dictionary<string, string>>>(getProducts, null, r => rows = r.data, null, null, null,
                 _ => Utilities.JsonDataUtility.TSVToJson("name\tcity\r\nAlice\tRome"));
         });
-        Assert.Single(log, m => m.StartsWith("RestClient - Response"));
-        Assert.NotEmpty(products.data.data);
+        Assert.Equal(2, log.Count(m => m.StartsWith("RestClient - Response")));
+        Assert.Contains(products.data.data, p => p.brand == "Sample Boutique");
+        Assert.All(harbor.data.data, p => Assert.Equal("Harbor Outfitters", p.brand));
         Assert.StartsWith("RestClient - Invalid JSON format", bad);
         Assert.Equal("Rome", rows.Single()["city"]);
 

@@ -54,6 +54,8 @@ namespace Tests
         {
             StartGame();
             string address = BackendServer.State.User("1").WalletAddress;
+            var log = new System.Collections.Generic.List<string>();
+            Application.logMessageReceived += (message, stack, type) => log.Add(message);
 
             EngineHost.Click(Find("Canvas/LoginPanel/GoogleButton"));
             EngineHost.Click(Find("Canvas/LoginPanel/GoogleButton"));
@@ -61,10 +63,16 @@ namespace Tests
             lock (BackendServer.State) BackendServer.State.Nonces[address] = "stale-nonce";
             EngineHost.RunUntilIdle();
 
-            Assert.Equal(1, ThirdwebManager.Instance.ConnectCount);
+            Assert.Single(log, m => m.StartsWith("Wallet address used for backend login"));
+            Assert.Contains("Invalid nonce", log);
             Assert.Equal(Scenes.First, SceneManager.GetActiveScene().name);
             Assert.False(Find(MessageBox).activeSelf);
             Assert.Equal("", GlobalGameManager.Instance.PlayerProperty.UserID);
+
+            BackendServer.Stop();
+            log.Clear();
+            Run("click Canvas/LoginPanel/GoogleButton");
+            Assert.Contains("Cannot connect to destination host", log);
         }
 
         [Fact]

@@ -101,8 +101,8 @@ namespace Tests
             ToRoom();
             Assert.Equal(0, QualitySettings.GetQualityLevel());
             Assert.False(Get<Recorder>("Rigs/Voice").TransmitEnabled);
-            Settings("Audio");
             Assert.Equal("USB Headset", Get<Recorder>("Rigs/Voice").MicrophoneDevice.Name);
+            Settings("Audio");
             Assert.Equal("0%", Text(S + "Audio/MicVolume/Value"));
             Assert.Equal("2560 x 1440 @ 60Hz", Text(S + "Video/Resolution/Value"));
             Assert.Equal("55%", Text(S + "Video/Brightness/Value"));

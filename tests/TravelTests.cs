@@ -117,6 +117,10 @@ namespace Tests
             Assert.Equal("LobbyScene", SceneManager.GetActiveScene().name);
             Assert.Equal("LobbySession", FusionHost.Runner.SessionInfo.Name);
             Assert.Equal(new List<string> { "LobbyScene", "" }, Assets.DestinationSettings.Scenes);
+            // The lobby runs on normal time again and its own lamps follow the day (off at 8:00).
+            Assert.Equal(1f, Time.timeScale);
+            Assert.False(Find("Lamps/StreetLamp1").activeSelf);
+            Assert.True(Get<ReflectionProbe>("RoomProbe").renderCount > 0);
         }
 
         [Fact]
@@ -127,11 +131,13 @@ namespace Tests
             Assert.Equal("WardrobeScene", SceneManager.GetActiveScene().name);
             Assert.True(BuildDestinationConfig.Instance == null);
             Assert.Equal("OfflineSession", Assets.RoomProperty.RoomName);
+            Assert.Equal(GameMode.Single, FusionHost.Runner.GameMode);
 
             StartGame();
             Run("custom LobbyScene");
             Assert.Equal("LobbyScene", SceneManager.GetActiveScene().name);
             Assert.Equal("LobbySession", Fusion.FusionHost.Runner.SessionInfo.Name);
+            Assert.Equal(GameMode.Shared, FusionHost.Runner.GameMode);
         }
     }
 }

@@ -87,6 +87,11 @@ namespace Tests
             Run("click " + Outfit + "Items/Item(Clone)[2]");
             Assert.Contains("#8D5524", Body(Female));
             Assert.DoesNotContain("#8D5524", Body(Male));
+
+            Run("click Canvas/Desktop/Confirm");
+            Assert.Equal("RoomScene", SceneManager.GetActiveScene().name);
+            Assert.True(Find(Female).activeSelf && !Find(Male).activeSelf);
+            Assert.Contains("#8D5524", Body(Female));
         }
 
         [Fact]

@@ -132,6 +132,21 @@ public class APICall
     private static MessageResponse ToMessage(APIResponse<string> response) =>
         new MessageResponse { Data = response.data, Message = response.message };
 
+    /// <summary>
+    /// The server's message when its reply carries one, else the request's error text.
+    /// </summary>
+    private static string ErrorMessage(RequestException exception)
+    {
+        if (exception == null) return "No response";
+        try
+        {
+            string message = DeserializeObject<MessageResponse>(exception.ServerMessage)?.Message;
+            if (!string.IsNullOrEmpty(message)) return message;
+        }
+        catch (Exception) { }
+        return exception.Message;
+    }
+
     private static void PostJson<T>(string uri, object body, Action<T> onSuccess, Action<string> onError)
     {
         string jsonData = SerializeObject(body);
@@ -140,7 +155,7 @@ public class APICall
         {
             if (exception != null || response?.Text == null)
             {
-                onError?.Invoke(exception?.ServerMessage ?? exception?.Message ?? "No response");
+                onError?.Invoke(ErrorMessage(exception));
                 return;
             }
 

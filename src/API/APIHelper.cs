@@ -19,7 +19,7 @@ namespace API
         #region Property
 
         /// <summary>
-        /// Pending requests keyed by endpoint plus JSON body; each list holds every caller waiting
+        /// Pending requests keyed by endpoint, URI (with its query) and JSON body; each list holds every caller waiting
         /// on that one in-flight request. The entry is removed before its callbacks run, so a
         /// callback that issues the same request again starts a fresh one.
         /// </summary>
@@ -109,14 +109,13 @@ namespace API
 
         /// <summary>
         /// A new dictionary is built on every access, so callers may change their copy freely and a
-        /// later ApiToken is always picked up. "Bearer" is joined to the token with no space
-        /// between them.
+        /// later ApiToken is always picked up.
         /// </summary>
         public static Dictionary<string, string> DefaultHeader =>
             new()
             {
                 {"x-api-key", APISettings.Environment.key},
-                {"Content-Type", "application/json"}, {"Authorization", "Bearer" + ApiToken}
+                {"Content-Type", "application/json"}, {"Authorization", "Bearer " + ApiToken}
             };
 
         /// <summary>
@@ -143,14 +142,12 @@ namespace API
             T overwriteToObject = default, Func<string, string> convertResponseText = null,
             Dictionary<string, string> headers = null)
         {
-            // With no body the JSON string is empty, so every body-less call to one endpoint
-            // shares one key whatever its query object. Two GetProducts calls with different
-            // queries therefore merge, and the second caller gets the first caller's result.
+            // With no body the JSON string is empty; the URI keeps body-less calls with different
+            // queries apart, so only identical requests merge.
             var jsonData = body == null ? "" : SerializeObject(body);
             var currentRequest = CreateRequestHelper(apiEndPoint, queryObject, jsonData, headers);
-            // For example, "userLogin:{...json...}". The key holds no headers or query, so it only
-            // tells requests apart by endpoint and body.
-            var requestKey = string.Format("{0}:{1}", apiEndPoint, jsonData);
+            // For example, "userLogin:<uri>:{...json...}". The key holds no headers.
+            var requestKey = string.Format("{0}:{1}:{2}", apiEndPoint, currentRequest.Uri, jsonData);
 
             void CallBack(RequestException reqException, ResponseHelper resHelper)
             {

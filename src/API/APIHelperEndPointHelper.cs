@@ -144,8 +144,8 @@ namespace API
             Action<string> fail = onFail;
             ProductsWebQuery query = queryObject;
             var headers = DefaultHeader;
-            // There is no body, so the query object is the only input, and it is not part of the
-            // merge key.
+            // There is no body, so the query object is the only input; the request's URI carries it
+            // into the merge key.
             ExecuteAPIRequest(apiEndPoint, null, successful, fail, query, overwriteToObject, null, headers);
         }
 

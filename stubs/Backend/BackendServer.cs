@@ -67,7 +67,7 @@ namespace Backend
             if (path.StartsWith("/user/", StringComparison.OrdinalIgnoreCase))
             {
                 var auth = c.Request.Headers.Authorization.ToString().Trim();
-                var token = auth.StartsWith("Bearer", StringComparison.OrdinalIgnoreCase) ? auth.Substring(6).Trim() : "";
+                var token = auth.StartsWith("Bearer ", StringComparison.OrdinalIgnoreCase) ? auth.Substring(7).Trim() : "";
                 string uid;
                 lock (State) State.Tokens.TryGetValue(token, out uid);
                 if (token == "" || uid == null) { await Write(c, Fail(401, token == "" ? "Missing token" : "Invalid token")); return; }
