@@ -26,7 +26,7 @@ namespace Example
         {
             Register();
             EngineHost.LoadFirstScene(First);
-            BackendServer.Start(APISettings.Environment.url, null, APISettings.Environment.key);
+            BackendServer.Start(APISettings.Environment.url, APISettings.Environment.key);
             EngineHost.RunUntilIdle();
         }
 

@@ -23,12 +23,12 @@ namespace Backend
         public static string ApiKey { get; private set; }
         public static string Url { get; private set; }
 
-        public static string Start(string url, string seedPath = null, string apiKey = "dev-api-key")
+        public static string Start(string url, string apiKey = "dev-api-key")
         {
             lock (Life)
             {
                 Stop();
-                State = BackendState.Load(seedPath);
+                State = BackendState.Load();
                 ApiKey = apiKey;
                 var builder = WebApplication.CreateSlimBuilder(new WebApplicationOptions { ContentRootPath = AppContext.BaseDirectory });
                 builder.Logging.ClearProviders();
@@ -177,7 +177,6 @@ namespace Backend
                     var o = p.DeepClone().AsObject();
                     o["imageUrl"] = Abs(c, (string)o["imageUrl"]);
                     var vk = State.VirtualKeys.FirstOrDefault(k => (string)k["id"] == (string)o["virtualKeyId"])?.DeepClone().AsObject();
-                    if (vk != null) vk["imageUrl"] = Abs(c, (string)vk["imageUrl"]);
                     o["virtualKey"] = vk;
                     list.Add(o);
                 }

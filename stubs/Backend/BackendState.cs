@@ -33,13 +33,11 @@ namespace Backend
 
         static readonly JsonSerializerOptions Options = new() { IncludeFields = true, PropertyNameCaseInsensitive = true };
 
-        public static BackendState Load(string seedPath = null)
+        public static BackendState Load()
         {
             string json;
-            if (seedPath != null) json = File.ReadAllText(seedPath);
-            else
-                using (var s = typeof(BackendState).Assembly.GetManifestResourceStream("Backend.seed.json"))
-                using (var r = new StreamReader(s)) json = r.ReadToEnd();
+            using (var s = typeof(BackendState).Assembly.GetManifestResourceStream("Backend.seed.json"))
+            using (var r = new StreamReader(s)) json = r.ReadToEnd();
             var state = JsonSerializer.Deserialize<BackendState>(json, Options);
             state.NextRequestId = state.Requests.Select(q => int.TryParse(q.RequestId, out var n) ? n : 0).DefaultIfEmpty(0).Max() + 1;
             return state;

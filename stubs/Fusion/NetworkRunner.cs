@@ -12,12 +12,9 @@ namespace Fusion
     {
         public NetworkBehaviour Behaviour { get; internal set; }
         public string Method { get; internal set; }
-        public RpcTargets Targets { get; internal set; }
         public PlayerRef? TargetPlayer { get; internal set; }
         public object[] Args { get; internal set; }
         public bool InvokedLocally { get; internal set; }
-        public override string ToString() =>
-            $"{Behaviour?.GetType().Name}.{Method}({string.Join(", ", Args)}) -> {(TargetPlayer.HasValue ? TargetPlayer.Value.ToString() : Targets.ToString())}";
     }
 
     public class NetworkRunner : MonoBehaviour
@@ -174,11 +171,8 @@ namespace Fusion
             foreach (var no in found) SpawnedCallbacks(no);
         }
 
-        public NetworkObject Spawn(NetworkObject prefab, Vector3? position = null, Quaternion? rotation = null, PlayerRef? inputAuthority = null, OnBeforeSpawned onBeforeSpawned = null)
-            => Spawn(prefab != null ? prefab.gameObject : null, position, rotation, inputAuthority, onBeforeSpawned);
-
-        public NetworkObject Spawn(GameObject prefab, Vector3? position = null, Quaternion? rotation = null, PlayerRef? inputAuthority = null, OnBeforeSpawned onBeforeSpawned = null)
-            => SpawnFor(LocalPlayer, prefab, position, rotation, inputAuthority ?? PlayerRef.None, onBeforeSpawned);
+        public NetworkObject Spawn(NetworkObject prefab, Vector3? position = null, Quaternion? rotation = null, PlayerRef? inputAuthority = null)
+            => SpawnFor(LocalPlayer, prefab != null ? prefab.gameObject : null, position, rotation, inputAuthority ?? PlayerRef.None, null);
 
         internal NetworkObject SpawnFor(PlayerRef stateAuthority, GameObject prefab, Vector3? position, Quaternion? rotation, PlayerRef inputAuthority, OnBeforeSpawned onBeforeSpawned)
         {

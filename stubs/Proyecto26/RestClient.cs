@@ -11,25 +11,15 @@ namespace Proyecto26
 {
     public class RequestHelper
     {
-        Dictionary<string, string> headers, parameters;
+        Dictionary<string, string> headers;
         public string Uri { get; set; }
         public string Method { get; set; }
-        public object Body { get; set; }
         public string BodyString { get; set; }
-        public byte[] BodyRaw { get; set; }
-        public int? Timeout { get; set; }
-        public string ContentType { get; set; } = "application/json";
         public int Retries { get; set; }
         public float RetrySecondsDelay { get; set; }
         public bool RetryCallbackOnlyOnNetworkErrors { get; set; } = true;
-        public Action<RequestException, int> RetryCallback { get; set; }
         public bool EnableDebug { get; set; }
-        public bool IgnoreHttpException { get; set; }
-        public DownloadHandler DownloadHandler { get; set; }
-        public UploadHandler UploadHandler { get; set; }
         public Dictionary<string, string> Headers { get => headers ??= new Dictionary<string, string>(); set => headers = value; }
-        public Dictionary<string, string> Params { get => parameters ??= new Dictionary<string, string>(); set => parameters = value; }
-        public bool IsAborted { get; private set; }
     }
 
     public class ResponseHelper
@@ -56,8 +46,7 @@ namespace Proyecto26
     public static class RestClient
     {
         static RestClientRunner runner;
-        static Dictionary<string, string> defaultHeaders, defaultParams;
-        public static Dictionary<string, string> DefaultRequestHeaders { get => defaultHeaders ??= new Dictionary<string, string>(); set => defaultHeaders = value; }
+        static Dictionary<string, string> defaultParams;
         public static Dictionary<string, string> DefaultRequestParams { get => defaultParams ??= new Dictionary<string, string>(); set => defaultParams = value; }
         public static void ClearDefaultParams() => DefaultRequestParams.Clear();
 
@@ -79,17 +68,11 @@ namespace Proyecto26
 
         static UnityWebRequest Create(RequestHelper o)
         {
-            var query = DefaultRequestParams.Concat(o.Params).GroupBy(p => p.Key).Select(g => g.Key + "=" + UnityWebRequest.EscapeURL(g.Last().Value ?? "")).ToList();
+            var query = DefaultRequestParams.GroupBy(p => p.Key).Select(g => g.Key + "=" + UnityWebRequest.EscapeURL(g.Last().Value ?? "")).ToList();
             string uri = o.Uri;
             if (query.Count > 0) uri += (uri.Contains("?") ? "&" : "?") + string.Join("&", query);
-            var req = new UnityWebRequest(uri, o.Method ?? UnityWebRequest.kHttpVerbGET) { downloadHandler = o.DownloadHandler ?? new DownloadHandlerBuffer() };
-            byte[] body = o.BodyRaw;
-            if (!string.IsNullOrEmpty(o.BodyString)) body = Encoding.UTF8.GetBytes(o.BodyString);
-            else if (body == null && o.Body != null) body = Encoding.UTF8.GetBytes(JsonUtility.ToJson(o.Body));
-            if (o.UploadHandler != null) req.uploadHandler = o.UploadHandler;
-            else if (body != null) req.uploadHandler = new UploadHandlerRaw(body) { contentType = o.ContentType };
-            if (o.Timeout.HasValue) req.timeout = o.Timeout.Value;
-            foreach (var h in DefaultRequestHeaders) req.SetRequestHeader(h.Key, h.Value);
+            var req = new UnityWebRequest(uri, o.Method ?? UnityWebRequest.kHttpVerbGET) { downloadHandler = new DownloadHandlerBuffer() };
+            if (!string.IsNullOrEmpty(o.BodyString)) req.uploadHandler = new UploadHandlerRaw(Encoding.UTF8.GetBytes(o.BodyString)) { contentType = "application/json" };
             foreach (var h in o.Headers) req.SetRequestHeader(h.Key, h.Value ?? "");
             return req;
         }
@@ -116,7 +99,7 @@ namespace Proyecto26
                 {
                     yield return req.SendWebRequest();
                     var response = new ResponseHelper(req);
-                    bool ok = req.result == UnityWebRequest.Result.Success || (req.isHttpError && o.IgnoreHttpException);
+                    bool ok = req.result == UnityWebRequest.Result.Success;
                     if (ok)
                     {
                         string text = response.Text ?? "";
@@ -125,14 +108,12 @@ namespace Proyecto26
                         callback?.Invoke(null, response);
                         yield break;
                     }
-                    if (!o.IsAborted && retries < o.Retries && (!o.RetryCallbackOnlyOnNetworkErrors || req.isNetworkError))
+                    if (retries < o.Retries && (!o.RetryCallbackOnlyOnNetworkErrors || req.isNetworkError))
                     {
-                        var err = Error(o, req);
                         EngineHost.BeginWork();
                         try { yield return new WaitForSeconds(o.RetrySecondsDelay); }
                         finally { EngineHost.EndWork(); }
                         retries++;
-                        o.RetryCallback?.Invoke(err, retries);
                         Log(o, $"RestClient - Retry Request\nUrl: {o.Uri}\nMethod: {req.method}", false);
                         continue;
                     }

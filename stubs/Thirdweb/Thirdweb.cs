@@ -33,7 +33,6 @@ namespace Thirdweb
     public class LocalWallet : IThirdwebWallet
     {
         readonly EthECKey key;
-        bool connected = true;
         public string Email { get; }
         public AuthProvider AuthProvider { get; }
         public WalletProvider Provider { get; }
@@ -48,11 +47,9 @@ namespace Thirdweb
 
         protected LocalWallet(LocalWallet from, BigInteger chainId) : this(from.Email, from.AuthProvider, from.Provider, chainId) { }
 
-        void Check() { if (!connected) throw new InvalidOperationException("Wallet is disconnected"); }
-        public Task<string> GetAddress() { Check(); return Task.FromResult(key.GetPublicAddress()); }
+        public Task<string> GetAddress() => Task.FromResult(key.GetPublicAddress());
         public Task<List<LinkedAccount>> GetLinkedAccounts()
         {
-            Check();
             string type = AuthProvider == AuthProvider.Default ? "email" : AuthProvider.ToString().ToLowerInvariant();
             return Task.FromResult(new List<LinkedAccount>
             {
@@ -61,7 +58,6 @@ namespace Thirdweb
         }
         public Task<string> PersonalSign(string message)
         {
-            Check();
             if (message == null) throw new ArgumentNullException(nameof(message));
             return Task.FromResult(new EthereumMessageSigner().EncodeUTF8AndSign(message, key));
         }

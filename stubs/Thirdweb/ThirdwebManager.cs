@@ -32,18 +32,15 @@ namespace Thirdweb.Unity
         public BigInteger ChainId;
         public InAppWalletOptions InAppWalletOptions;
         public EcosystemWalletOptions EcosystemWalletOptions;
-        public SmartWalletOptions SmartWalletOptions;
         public WalletOptions(WalletProvider provider, BigInteger chainId, InAppWalletOptions inAppWalletOptions = null,
-            EcosystemWalletOptions ecosystemWalletOptions = null, SmartWalletOptions smartWalletOptions = null)
-        { Provider = provider; ChainId = chainId; InAppWalletOptions = inAppWalletOptions; EcosystemWalletOptions = ecosystemWalletOptions; SmartWalletOptions = smartWalletOptions; }
+            EcosystemWalletOptions ecosystemWalletOptions = null)
+        { Provider = provider; ChainId = chainId; InAppWalletOptions = inAppWalletOptions; EcosystemWalletOptions = ecosystemWalletOptions; }
     }
 
     public class ThirdwebManager : MonoBehaviour
     {
         public static ThirdwebManager Instance { get; private set; }
 
-        public string ClientId;
-        public string BundleId;
         // The account the stand-in service signs in (its email derives the wallet key).
         public string AccountEmail = "player@example.com";
         public int ConnectCount { get; private set; }
@@ -73,7 +70,6 @@ namespace Thirdweb.Unity
                 if (options.Provider == WalletProvider.EcosystemWallet && string.IsNullOrEmpty(options.EcosystemWalletOptions?.EcosystemId))
                     throw new ArgumentException("EcosystemId is required for an ecosystem wallet");
                 IThirdwebWallet wallet = new LocalWallet(email, auth, options.Provider, options.ChainId);
-                if (options.SmartWalletOptions != null) wallet = new SmartWallet((LocalWallet)wallet, options.ChainId, options.SmartWalletOptions.SponsorGas);
                 ConnectCount++;
                 return wallet;
             });

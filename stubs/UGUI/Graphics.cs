@@ -12,9 +12,7 @@ namespace UnityEngine
         [SerializeField] private RenderMode m_RenderMode;
         [SerializeField] private Camera m_Camera;
         [SerializeField] private int m_SortingOrder;
-        [SerializeField] private bool m_OverrideSorting;
         public Camera worldCamera { get => m_Camera; set => m_Camera = value; }
-        public bool overrideSorting { get => m_OverrideSorting; set => m_OverrideSorting = value; }
         public static void ForceUpdateCanvases() { }
     }
 
@@ -84,19 +82,16 @@ namespace UnityEngine.UI
         public enum Type { Simple = 0, Filled = 3 }
         public enum FillMethod { Radial360 = 4 }
         [SerializeField] private Sprite m_Sprite;
-        [System.NonSerialized] private Sprite m_OverrideSprite;
         [SerializeField] private Type m_Type = Type.Simple;
         [SerializeField] private bool m_PreserveAspect;
         [SerializeField] private FillMethod m_FillMethod = FillMethod.Radial360;
         [SerializeField] private float m_FillAmount = 1f;
 
         public Sprite sprite { get => m_Sprite; set => m_Sprite = value; }
-        public Sprite overrideSprite { get => activeSprite; set => m_OverrideSprite = value; }
-        private Sprite activeSprite => m_OverrideSprite != null ? m_OverrideSprite : m_Sprite;
 
         public string HostDescribe()
         {
-            var s = activeSprite;
+            var s = m_Sprite;
             var d = (s != null ? $"image '{s.name}'" : "image") + DescribeState();
             if (m_Type == Type.Filled && m_FillAmount < 1f) d += $" fill {m_FillAmount:0.##}";
             return d == "image" ? null : d;

@@ -86,9 +86,7 @@ namespace UnityEngine.UI
 
     public class Toggle : Selectable, IPointerClickHandler, IHostDescribable
     {
-        public enum ToggleTransition { Fade = 1 }
         [Serializable] public class ToggleEvent : UnityEvent<bool> { }
-        public ToggleTransition toggleTransition = ToggleTransition.Fade;
         public Graphic graphic;
         [SerializeField] private ToggleGroup m_Group;
         public ToggleEvent onValueChanged = new ToggleEvent();

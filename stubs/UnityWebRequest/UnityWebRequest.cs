@@ -29,9 +29,6 @@ namespace UnityEngine.Networking
         public string method { get; set; } = kHttpVerbGET;
         public UploadHandler uploadHandler { get; set; }
         public DownloadHandler downloadHandler { get; set; }
-        public int timeout { get; set; }
-        public bool disposeDownloadHandlerOnDispose { get; set; } = true;
-        public bool disposeUploadHandlerOnDispose { get; set; } = true;
         public Result result { get; private set; } = Result.InProgress;
         public long responseCode { get; private set; }
         public string error { get; private set; }
@@ -65,7 +62,6 @@ namespace UnityEngine.Networking
             var op = new UnityWebRequestAsyncOperation();
             var ctx = SynchronizationContext.Current;
             cts = new CancellationTokenSource();
-            if (timeout > 0) cts.CancelAfter(TimeSpan.FromSeconds(timeout));
             HttpRequestMessage msg;
             try { msg = BuildMessage(); }
             catch (Exception e) { Finish(op, Result.ConnectionError, 0, null, "Cannot resolve destination host: " + e.Message); return op; }
@@ -150,8 +146,8 @@ namespace UnityEngine.Networking
             if (disposed) return;
             Abort();
             disposed = true;
-            if (disposeDownloadHandlerOnDispose) downloadHandler?.Dispose();
-            if (disposeUploadHandlerOnDispose) uploadHandler?.Dispose();
+            downloadHandler?.Dispose();
+            uploadHandler?.Dispose();
         }
     }
 }

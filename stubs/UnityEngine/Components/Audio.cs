@@ -4,7 +4,6 @@ namespace UnityEngine
     public class AudioClip : Object
     {
         [SerializeField] int m_Samples, m_Channels = 1, m_Frequency = 44100;
-        public int samples => m_Samples;
         public float length => m_Frequency > 0 ? (float)m_Samples / m_Frequency : 0f;
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)

@@ -37,21 +37,20 @@ namespace UnityEngine
 
     public static class Time
     {
-        internal static double s_time, s_unscaledTime;
+        internal static double s_time;
         internal const float Step = 1f / 60f;
         public static float time => (float)s_time;
         public static float deltaTime { get; internal set; }
         public static float unscaledDeltaTime { get; internal set; }
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; internal set; }
-        public static double realtimeSinceStartupAsDouble => s_unscaledTime;
         internal static void Advance()
         {
             frameCount++;
             unscaledDeltaTime = Step; deltaTime = Step * timeScale;
-            s_unscaledTime += Step; s_time += (double)Step * timeScale;
+            s_time += (double)Step * timeScale;
         }
-        internal static void ResetClock() { s_time = s_unscaledTime = 0; frameCount = 0; deltaTime = unscaledDeltaTime = 0; timeScale = 1f; }
+        internal static void ResetClock() { s_time = 0; frameCount = 0; deltaTime = unscaledDeltaTime = 0; timeScale = 1f; }
     }
 
     public class ScriptableObject : Object
