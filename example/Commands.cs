@@ -41,6 +41,7 @@ namespace Example
                     case "whisper": Peers.Whisper(argument, rest); break;
                     case "leave": Peers.Leave(argument); break;
                     case "disconnect": Peers.Disconnect(whole); break;
+                    case "fail": Peers.FailNextConnect(whole); break;
                     default: Console.WriteLine($"Unknown command: {parts[0]}"); return true;
                 }
             }
@@ -57,13 +58,21 @@ namespace Example
         static GameObject Find(string path) =>
             EngineHost.Find(path) ?? throw new ArgumentException($"No object at {path}");
 
-        /// <summary>The player walks ahead, the way the camera looks (the rig's locomotion in Unity).</summary>
+        /// <summary>
+        /// The player walks ahead, the way the camera looks (the rig's locomotion in Unity), and the walk cycle's
+        /// animation event calls PlayFootstep on the visible avatar once a stride.
+        /// </summary>
         static void Walk(float metres)
         {
             var forward = Camera.main.transform.forward;
             forward.y = 0;
             GameObject.FindGameObjectWithTag("Player").transform.position += forward.normalized * metres;
+            var avatar = NetworkedPlayer.Local != null ? NetworkedPlayer.Local.GetComponentInChildren<Animator>() : null;
+            for (int step = 0; avatar != null && step < Mathf.CeilToInt(Mathf.Abs(metres) / Stride); step++)
+                avatar.gameObject.SendMessage("PlayFootstep", null, SendMessageOptions.DontRequireReceiver);
         }
+
+        const float Stride = 0.7f;
 
         static float Number(string text) => float.Parse(text, CultureInfo.InvariantCulture);
     }

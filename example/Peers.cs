@@ -51,6 +51,10 @@ namespace Example
         public static void Disconnect(string reason) =>
             FusionHost.Disconnect(Enum.Parse<NetDisconnectReason>(reason ?? nameof(NetDisconnectReason.Timeout), true), false);
 
+        /// <summary>The next session start fails for that reason.</summary>
+        public static void FailNextConnect(string reason) =>
+            FusionHost.FailNextConnect(Enum.Parse<NetConnectFailedReason>(reason ?? nameof(NetConnectFailedReason.Timeout), true));
+
         static NetworkedPlayer Peer(string userId) =>
             UnityEngine.Object.FindObjectsByType<NetworkedPlayer>(UnityEngine.FindObjectsSortMode.None)
                 .FirstOrDefault(p => !p.HasInputAuthority && p.UserID == userId)

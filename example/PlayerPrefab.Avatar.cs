@@ -79,6 +79,7 @@ namespace Example
                 Data<MaterialProperty>("categoryName", Kind.Eyes, "materialNameContains", "Std_Eye", "targetRenderers", new Renderer[] { body }),
             };
             provider.meshProperties = new[] { Data<MeshProperty>("categoryName", "Top", "parent", EngineHost.MakePrefab("TopSlot", avatar).transform) };
+            Set(avatar.AddComponent<PlayerAudioController>(), "footStepClip", AudioClip.Create("Footstep", 4410, 1, 44100, false));
             var rig = EngineHost.MakePrefab("Rig", avatar);
             avatar.AddComponent<RigBuilder>().layers.Add(new RigLayer(rig.AddComponent<Rig>()));
             return new AvatarSetup

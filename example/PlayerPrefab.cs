@@ -21,6 +21,7 @@ namespace Example
             root.AddComponent<NetworkObject>();
             var nameTag = EngineHost.MakePrefab("NameTag", root);
             nameTag.AddComponent<RectTransform>();
+            nameTag.AddComponent<BillboardUI>(); // name tags face the camera
             var nameText = nameTag.AddComponent<TMPro.TextMeshProUGUI>();
             var bubble = EngineHost.MakePrefab("ChatBubble", root);
             bubble.AddComponent<RectTransform>();

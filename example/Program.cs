@@ -12,7 +12,7 @@ namespace Example
         public static int Main()
         {
             Scenes.Start();
-            Console.WriteLine("Commands: click <path> | type <path> <text> | key <KeyCode> | drag <dx> <dy> | scroll <d> | select <path> <i> | swipe <path> <dx> <dy> | walk <m> | custom <scene> [scene] | profile <userId> | frames <n> | wait <s> | idle | tree [path] | join <userId> <name> | say <userId> <text> | whisper <userId> <text> | leave <userId> | disconnect <reason> | quit");
+            Console.WriteLine("Commands: click <path> | type <path> <text> | key <KeyCode> | drag <dx> <dy> | scroll <d> | select <path> <i> | swipe <path> <dx> <dy> | walk <m> | custom <scene> [scene] | profile <userId> | frames <n> | wait <s> | idle | tree [path] | join <userId> <name> | say <userId> <text> | whisper <userId> <text> | leave <userId> | disconnect <reason> | fail <reason> | quit");
             string line;
             while ((line = Console.ReadLine()) != null)
             {

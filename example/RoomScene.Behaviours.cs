@@ -38,10 +38,6 @@ namespace Example
             wall.size = new Vector3(10, 4, 0.2f);
             wall.transform.position = new Vector3(0, 2, -2.5f);
 
-            // Name tags of the players face the camera.
-            var nameTag = Prefabs.Player.transform.Find("NameTag").gameObject;
-            if (!nameTag.GetComponent<BillboardUI>()) nameTag.AddComponent<BillboardUI>();
-
             var mirror = Object("Mirror");
             mirror.transform.position = new Vector3(0, 1.5f, 4);
             var mirrorView = mirror.AddComponent<MirrorViewController>();
@@ -53,14 +49,10 @@ namespace Example
             Set(audio, "sfxSource", audio.gameObject.AddComponent<AudioSource>());
 
             Carousel(room.Menu.transform);
-            if (!room.LockScreen.GetComponent<SwipeUpEvent>())
-            {
-                var swipe = room.LockScreen.AddComponent<SwipeUpEvent>();
-                swipe.panelToSlide = (RectTransform)room.LockScreen.transform;
-                swipe.onSlideUpComplete = new UnityEvent();
-                var tablet = UnityEngine.Object.FindObjectOfType<TabletUIManager>(true);
-                if (tablet) swipe.onSlideUpComplete.AddPersistentListener(tablet, "UnlockOrLockScreen", true);
-            }
+            var swipe = room.LockScreen.AddComponent<SwipeUpEvent>();
+            swipe.panelToSlide = (RectTransform)room.LockScreen.transform;
+            swipe.onSlideUpComplete = new UnityEvent();
+            swipe.onSlideUpComplete.AddPersistentListener(room.TabletCanvas.GetComponent<TabletUIManager>(), "UnlockOrLockScreen", true);
         }
 
         /// <summary>The menu's carousel of three pages: items sized by distance, dots and page marks, stepped by a timer.</summary>

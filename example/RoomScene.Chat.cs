@@ -11,7 +11,6 @@ namespace Example
         /// <summary>The room's chat (global and private tabs) and the runner prefab that carries the connection panel.</summary>
         static partial void RoomChat(RoomContext room)
         {
-            Add<CursorController>("CursorController");
             var root = Panel("Chat", room.Canvas.transform, false);
             var chat = root.AddComponent<NetworkChatUI>();
             var panel = Panel("ChatPanel", root.transform);

@@ -9,7 +9,6 @@ namespace Example
     /// <summary>What a room scene holds, handed to the builders of its parts.</summary>
     public class RoomContext
     {
-        public string SceneName;
         public Camera Camera;
         public RigSource DesktopRig, VrRig;
         public RigSelection Rigs;
@@ -21,9 +20,9 @@ namespace Example
     public static partial class Scenes
     {
         /// <summary>LobbyScene and RoomScene: the shared rooms.</summary>
-        public static void Room(string sceneName)
+        public static void Room()
         {
-            var room = new RoomContext { SceneName = sceneName };
+            var room = new RoomContext();
             Add<EventSystem>("EventSystem");
             Add<Light>("Sun").gameObject.tag = "MainLight";
             var floor = Add<BoxCollider>("Floor");

@@ -16,8 +16,8 @@ namespace Example
             EngineHost.RegisterScene(First, Menu);
             EngineHost.RegisterScene("WardrobeScene", Wardrobe);
             EngineHost.RegisterScene("LoadingScreenSceneVR", Loading);
-            EngineHost.RegisterScene("LobbyScene", () => Room("LobbyScene"));
-            EngineHost.RegisterScene("RoomScene", () => Room("RoomScene"));
+            EngineHost.RegisterScene("LobbyScene", Room);
+            EngineHost.RegisterScene("RoomScene", Room);
             EngineHost.RegisterScene("GardenScene", Garden);
         }
 

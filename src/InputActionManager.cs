@@ -7,11 +7,8 @@ public class InputActionManager
 {
     public InputAction ToggleCameraViewAction { get; } = new InputAction("ToggleCameraView", InputActionType.Button, "<Keyboard>/v");
 
-    public PlatformController Platform { get; private set; }
-
     public void GlobalInputAction(PlatformController platform)
     {
-        Platform = platform;
         if (platform == PlatformController.Desktop)
             ToggleCameraViewAction.Enable();
         else

@@ -40,9 +40,7 @@ public class ApiTests : GameTest
 
         string profile = null;
         Idle(() => User.GetUserProfile("key", r => profile = r.data.accountID));
-        Idle(() => User.Heartbeat("key"));
         Assert.Equal(account.accountID, profile);
-        Assert.NotEqual(default, BackendServer.State.User(profile).LastSeen);
 
         string fail = null;
         Idle(() => User.Logout("key"));

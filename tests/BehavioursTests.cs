@@ -2,8 +2,6 @@ using Example;
 using Fusion;
 using Fusion.XR.Shared.Desktop;
 using UnityEngine;
-using UnityEngine.Animations.Rigging;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -17,27 +15,18 @@ namespace Tests
             Run("click Canvas/StartPanel/RoomButton");
         }
 
-        // A lamp and a probe for the room's EnvironmentLightController (the travel part builds the room's own).
-        static GameObject Lamp(out ReflectionProbe probe)
-        {
-            if (EnvironmentLightController.Instance == null) new GameObject("Lights").AddComponent<EnvironmentLightController>();
-            var lamp = new GameObject("TestLamp") { tag = "EnvironmentLight" };
-            probe = new GameObject("TestProbe").AddComponent<ReflectionProbe>();
-            EnvironmentLightController.Instance.RegisterFromScene(SceneManager.GetActiveScene());
-            return lamp;
-        }
-
         [Fact]
         public void DayAndNightStartsAtEightTurnsTheSunAndLightsLampsFromEighteenToSeven()
         {
             EnterRoom();
             var day = DayAndNightController.Instance;
-            Assert.Same(day, GlobalGameManager.Instance.NetworkGameObjectManager.DayAndNightController);
-            var lamp = Lamp(out var probe);
+            var lamp = Find("Lamps/StreetLamp1");
+            var probe = Get<ReflectionProbe>("RoomProbe");
+            int renders = probe.renderCount;
             var sun = Find("Sun").transform;
             Assert.Equal(-0.5f, sun.forward.y, 2); // 8:00, 30 degrees up
             Run("wait 25.5"); // a one-minute day: 18:12
-            Assert.True(lamp.activeSelf && probe.renderCount >= 2 && sun.forward.y > 0f);
+            Assert.True(lamp.activeSelf && probe.renderCount > renders && sun.forward.y > 0f);
             Run("wait 31"); // 06:36
             Assert.True(lamp.activeSelf);
             Run("wait 1.5"); // 07:12
@@ -48,7 +37,7 @@ namespace Tests
         public void DayAndNightCopyOfAnotherPeerOnlyShowsTheNetworkedTime()
         {
             EnterRoom();
-            var lamp = Lamp(out _);
+            var lamp = Find("Lamps/StreetLamp1");
             var prefab = EngineHost.MakePrefab("RemoteDayAndNight");
             prefab.AddComponent<NetworkObject>();
             prefab.AddComponent<DayAndNightController>();
@@ -103,16 +92,6 @@ namespace Tests
         [Fact]
         public void CharacterAnimationFollowsTheRigAndShowsOnRemoteCopies()
         {
-            var prefab = Prefabs.Player;
-            if (prefab.GetComponentInChildren<CharacterAnimationPropertyController>(true) == null)
-            {
-                // As the player prefab holds it (the wardrobe part builds the real avatar).
-                prefab.AddComponent<PlayerAnimationNetworkSync>();
-                var c = prefab.AddComponent<CharacterAnimationPropertyController>();
-                c.animator = prefab.AddComponent<Animator>();
-                TwoBoneIKConstraint IK(string name) => EngineHost.MakePrefab(name, prefab).AddComponent<TwoBoneIKConstraint>();
-                (c.rightArmIKRig, c.leftArmIKRig, c.rightFootIKRig, c.leftFootKRig) = (IK("RightArm"), IK("LeftArm"), IK("RightFoot"), IK("LeftFoot"));
-            }
             EnterRoom();
             var anim = NetworkedPlayer.Local.GetComponentInChildren<CharacterAnimationPropertyController>();
             var net = anim.GetComponent<PlayerAnimationNetworkSync>();
@@ -186,11 +165,8 @@ namespace Tests
             Run("wait 0.4");
             Assert.Equal(0f, rect.anchoredPosition.y, 1);
 
-            var feet = new GameObject("Feet").AddComponent<PlayerAudioController>();
-            var clip = AudioClip.Create("Footstep", 4410, 1, 44100, false);
-            EngineHost.SetField(feet, "footStepClip", clip);
-            feet.PlayFootstep();
-            Assert.Same(clip, Get<AudioSource>("AudioGameManager").lastPlayedClip);
+            Run("walk 2"); // the walk cycle's footstep events on the player's avatar
+            Assert.Equal("Footstep", Get<AudioSource>("AudioGameManager").lastPlayedClip.name);
         }
     }
 }

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Example;
 using Fusion;
-using Fusion.Sockets;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -186,7 +185,7 @@ namespace Tests
         {
             StartGame();
             var seen = BeforeShutdown(false);
-            FusionHost.FailNextConnect(NetConnectFailedReason.ServerFull);
+            Run("fail ServerFull");
             Run("click Canvas/StartPanel/RoomButton");
             Assert.Equal(new[] { "Reconnecting|Reconnect failed: ServerFull|RadialLoader" }, seen);
             Assert.Equal("Shutdown|Disconnected: GameIsFull|BackToMenuButton", PanelState());

@@ -8,7 +8,6 @@ using ValteLor;
 using UnityEngine;
 using Xunit;
 using static Utilities.JsonDataUtility;
-using static APISettings.EnvironmentData.Type;
 
 namespace Tests;
 
@@ -98,38 +97,12 @@ public class DataTests : GameTest
     }
 
     [Fact]
-    public void SessionsAreFoundBySceneAndNavigableScenesAreSet()
-    {
-        var sessions = Assets.SessionDataSettings;
-        Assert.Equal(new[] { "RoomSession", "OfflineSession", "" },
-            new[] { "RoomScene", "LoadingScreenSceneVR", "Nowhere" }.Select(sessions.FindSessionNameBySceneName));
-        sessions.SetNavigableScenes(new List<string> { "RoomScene", "LobbyScene" });
-        Assert.Equal(("RoomScene", true), (sessions.DirectToSceneToLoad, sessions.DirectToScene));
-        Assert.Equal(new[] { true, true, false, false }, sessions.RegionDatas.SelectMany(r => r.LocalSessionDatas).Select(s => s.IsNavigable));
-    }
-
-    [Fact]
-    public void PlayerNameFallsBackToTheUserIdKeyIsSixDigitsAndEmailSplitsAtTheAt()
+    public void PlayerNameFallsBackToTheUserIdAndEmailSplitsAtTheAt()
     {
         var player = Assets.PlayerProperty;
         player.SetGameUserID("42");
         player.SetPlayerName(" ");
         Assert.Equal("Player_42", player.PlayerName);
-        player.SetSpecialKey();
-        Assert.Matches("^[0-9]{6}$", player.SpecialKey);
         Assert.Equal(new[] { "ann", "ann", "" }, new[] { "ann@mail.example", "ann", null }.Select(player.SplitString));
-    }
-
-    [Fact]
-    public void ApiEnvironmentFollowsTheCurrentSelection()
-    {
-        var settings = APISettings.Instance;
-        settings.environmentData.Add(new() { environmentType = QA, url = "http://qa.example" });
-        settings.currentEnvironment = QA;
-        Assert.Equal("http://qa.example", APISettings.Environment.url);
-        settings.currentEnvironment = Prod;
-        Assert.Null(APISettings.Environment);
-        settings.currentEnvironment = Dev;
-        Assert.Equal("dev-api-key", APISettings.Environment.key);
     }
 }

@@ -15,7 +15,7 @@ namespace Tests
         const string MessageBox = "MessageBoxCanvas/MessageBoxPopup/MessageBoxItem";
 
         [Fact]
-        public void MenuBootsWithPersistentManagerAndHiddenRegionPanel()
+        public void MenuBootsWithPersistentManagerAndHiddenRegionPanelAndTheLobbyRouteTakesTheLobbysSession()
         {
             StartGame();
 
@@ -27,6 +27,7 @@ namespace Tests
             Run("click Canvas/StartPanel/LobbyButton");
 
             Assert.Equal("LobbyScene", SceneManager.GetActiveScene().name);
+            Assert.Equal("LobbySession", manager.RoomProperty.RoomName);
             Assert.Same(manager, GlobalGameManager.Instance);
             Assert.NotNull(Find("GlobalGameManager"));
         }
@@ -89,16 +90,6 @@ namespace Tests
             Assert.Equal("RoomScene", SceneManager.GetActiveScene().name);
             Assert.Equal(manager.PlayerProperty.SpecialKey, manager.RoomProperty.RoomName);
             Assert.Equal(153f, manager.PlayerProperty.playerAppearance.PlayerHeight);
-        }
-
-        [Fact]
-        public void LobbyRouteTakesTheSessionNameOfTheLobbyScene()
-        {
-            StartGame();
-
-            Run("click Canvas/StartPanel/LobbyButton");
-
-            Assert.Equal("LobbySession", GlobalGameManager.Instance.RoomProperty.RoomName);
         }
 
         [Fact]

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Example;
 using Fusion;
 using TMPro;
@@ -27,12 +28,14 @@ namespace Tests
         {
             StartGame();
             Run("click Canvas/LoginPanel/GoogleButton");
-            var wardrobe = Build.Object("Wardrobe", null, false).AddComponent<WardrobeManager>();
-            Build.Set(wardrobe, "destinationSettings", Assets.DestinationSettings);
-            Build.Button("ConfirmButton", Find("Canvas").transform, "Confirm", wardrobe, nameof(WardrobeManager.OnConfirm));
+            var loaded = new List<string>();
+            SceneManager.sceneLoaded += (scene, mode) => loaded.Add(scene.name);
             var wardrobeRunner = FusionHost.Runner;
-            Run("click Canvas/ConfirmButton");
+            Run("click Canvas/Desktop/Confirm");
 
+            Assert.Equal(new[] { "LoadingScreenSceneVR", "RoomScene", "GardenScene" }, loaded);
+            Assert.Equal(new[] { "RoomScene", "GardenScene" }, Assets.DestinationSettings.Scenes);
+            Assert.Null(EngineHost.Find("BuildDestinationConfig"));
             Assert.Equal("RoomScene", SceneManager.GetActiveScene().name);
             Assert.True(wardrobeRunner == null);
             Assert.Equal("RoomSession", Assets.RoomProperty.RoomName);
@@ -85,11 +88,15 @@ namespace Tests
         }
 
         [Fact]
-        public void SetNavigableScenesLeavesNoPageForARegionWithoutThem()
+        public void SessionsAreFoundBySceneAndSetNavigableScenesLeavesNoPageForARegionWithoutThem()
         {
             StartGame();
-            Assets.SessionDataSettings.SetNavigableScenes(new List<string> { "LobbyScene" });
-            Assert.Equal("LobbyScene", Assets.SessionDataSettings.DirectToSceneToLoad);
+            var sessions = Assets.SessionDataSettings;
+            Assert.Equal(new[] { "RoomSession", "OfflineSession", "" },
+                new[] { "RoomScene", "LoadingScreenSceneVR", "Nowhere" }.Select(sessions.FindSessionNameBySceneName));
+            sessions.SetNavigableScenes(new List<string> { "LobbyScene" });
+            Assert.Equal(("LobbyScene", true), (sessions.DirectToSceneToLoad, sessions.DirectToScene));
+            Assert.Equal(new[] { true, false, false, false }, sessions.RegionDatas.SelectMany(r => r.LocalSessionDatas).Select(s => s.IsNavigable));
             OpenRoomNavigation();
 
             Assert.Equal(1, Find(Nav + "/Regions").transform.childCount);

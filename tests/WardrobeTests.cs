@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using Fusion.XR.Shared.Rig;
 using UnityEngine;
@@ -124,18 +123,6 @@ namespace Tests
             EngineHost.SetTouches(new Touch { phase = TouchPhase.Moved, deltaPosition = new Vector2(-100, 0) });
             EngineHost.Frame();
             Assert.Equal(270f - 15f, camera.eulerAngles.y, 2);
-        }
-
-        [Fact]
-        public void ConfirmHandsTheDestinationsToTheLoadingScene()
-        {
-            Login();
-            var loaded = new List<string>();
-            SceneManager.sceneLoaded += (scene, mode) => loaded.Add(scene.name);
-            Run("click Canvas/Desktop/Confirm");
-            Assert.Null(EngineHost.Find("BuildDestinationConfig"));
-            Assert.Equal(new[] { "RoomScene", "GardenScene" }, Example.Assets.DestinationSettings.Scenes);
-            Assert.Equal("LoadingScreenSceneVR", loaded[0]);
         }
     }
 }

@@ -130,7 +130,7 @@ public class APICall
     }
 
     private static MessageResponse ToMessage(APIResponse<string> response) =>
-        new MessageResponse { Data = response.data, Message = response.message };
+        new MessageResponse { Message = response.message };
 
     /// <summary>
     /// The server's message when its reply carries one, else the request's error text.

@@ -93,7 +93,6 @@ namespace APIModels
     [Serializable]
     public class MessageResponse
     {
-        public string Data;
         public string Message;
 
         public override string ToString() => Message;

@@ -154,7 +154,7 @@ namespace Backend
             });
             a.MapPatch("/user/status/heartbeat", (HttpContext c) =>
             {
-                lock (State) { var u = State.User(Me(c)); u.LastSeen = DateTime.UtcNow; return Ok(Account(c, u), "Heartbeat received"); }
+                lock (State) return Ok(Account(c, State.User(Me(c))), "Heartbeat received");
             });
             a.MapPost("/user/profile", (HttpContext c) =>
             {

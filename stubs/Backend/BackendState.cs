@@ -11,7 +11,6 @@ namespace Backend
     public class BackendUser
     {
         public string Id, WalletAddress, UserName, Email, ProfilePicture;
-        public DateTime LastSeen;
     }
 
     public class FriendRequest

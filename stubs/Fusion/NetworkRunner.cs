@@ -10,7 +10,6 @@ namespace Fusion
 {
     public sealed class SentRpc
     {
-        public NetworkBehaviour Behaviour { get; internal set; }
         public string Method { get; internal set; }
         public PlayerRef? TargetPlayer { get; internal set; }
         public object[] Args { get; internal set; }

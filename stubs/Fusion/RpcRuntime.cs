@@ -54,7 +54,7 @@ namespace Fusion
             PlayerRef? target = info.TargetIndex >= 0 ? (PlayerRef)args[info.TargetIndex] : (PlayerRef?)null;
             bool isTarget = target.HasValue ? target.Value == local : Holds((int)info.Attribute.Targets, obj, local);
             bool run = isTarget && info.Attribute.InvokeLocal;
-            runner.SentRpcs.Add(new SentRpc { Behaviour = behaviour, Method = method, TargetPlayer = target, Args = args, InvokedLocally = run });
+            runner.SentRpcs.Add(new SentRpc { Method = method, TargetPlayer = target, Args = args, InvokedLocally = run });
             return run;
         }
 

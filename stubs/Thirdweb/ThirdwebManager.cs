@@ -43,7 +43,6 @@ namespace Thirdweb.Unity
 
         // The account the stand-in service signs in (its email derives the wallet key).
         public string AccountEmail = "player@example.com";
-        public int ConnectCount { get; private set; }
 
         void Awake() { Instance = this; }
         void OnDestroy() { if (Instance == this) Instance = null; }
@@ -69,9 +68,7 @@ namespace Thirdweb.Unity
                 };
                 if (options.Provider == WalletProvider.EcosystemWallet && string.IsNullOrEmpty(options.EcosystemWalletOptions?.EcosystemId))
                     throw new ArgumentException("EcosystemId is required for an ecosystem wallet");
-                IThirdwebWallet wallet = new LocalWallet(email, auth, options.Provider, options.ChainId);
-                ConnectCount++;
-                return wallet;
+                return (IThirdwebWallet)new LocalWallet(email, auth, options.Provider, options.ChainId);
             });
         }
 
