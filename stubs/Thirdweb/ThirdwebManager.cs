@@ -68,7 +68,7 @@ namespace Thirdweb.Unity
                 };
                 if (options.Provider == WalletProvider.EcosystemWallet && string.IsNullOrEmpty(options.EcosystemWalletOptions?.EcosystemId))
                     throw new ArgumentException("EcosystemId is required for an ecosystem wallet");
-                return (IThirdwebWallet)new LocalWallet(email, auth, options.Provider, options.ChainId);
+                return new LocalWallet(email, auth, options.Provider, options.ChainId);
             });
         }
 
