@@ -37,6 +37,7 @@ public class ApiTests : GameTest
         Idle(() => User.Login("sig", "0xabc", new DateTime(2024, 1, 2), r => login = r, null, account));
         Assert.Same(account, login.data);
         Assert.Equal(account.accountID, BackendServer.State.Tokens[ApiToken]);
+        Assert.DoesNotContain(log, m => m.Contains("\"sig\""));
 
         string profile = null;
         Idle(() => User.GetUserProfile("key", r => profile = r.data.accountID));

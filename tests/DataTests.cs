@@ -47,6 +47,7 @@ public class DataTests : GameTest
         var stamp = (ServerTimeStamp)"2024-03-05 07:08:09.25";
         Assert.Equal(at, (DateTime)stamp);
         Assert.Equal(250000000, stamp._nanoseconds);
+        Assert.Equal(at, (DateTime)DeserializeObject<ServerTimeStamp>(Newtonsoft.Json.JsonConvert.SerializeObject(stamp)));
 
         API.APIHelper.SaveObjectToFile(new Record { at = at, server = stamp, note = null, list = new() { 1 } }, "saves/record.json");
         Assert.Equal("{\"at\":\"2024-3-05-7-8-9\",\"server\":\"2024/03/05 07:08:09\",\"note\":null,\"list\":[1]}",
@@ -59,7 +60,7 @@ public class DataTests : GameTest
         Assert.NotSame(loaded.list, clone.list);
         Assert.Equal(("new", at.AddMilliseconds(-250), 1), (clone.note, clone.at, clone.list.Single()));
         Assert.Equal("2024-3-05-7-8-9", CreateCloneDictionary(loaded)["at"]);
-        Assert.Equal("[{\"a\":\"1\",\"b\":\"x y\"},{\"a\":\"2\",\"b\":\"\"}]", TSVToJson("a\tb\r\n1\tx y\r\n2\t"));
+        Assert.Equal("[{\"a\":\"1\",\"b\":\"x y\"},{\"a\":\"2\",\"b\":\"\"}]", TSVToJson("a\tb\r\n1\tx y\r\n2\t\r\n"));
     }
 
     [Fact]

@@ -38,8 +38,8 @@ namespace API
 
         public static IEnumerator GetImage(string url, Action<Sprite> onSuccessful = null, Action<string> onFail = null)
         {
-            // Create a request to download the image from the given URL
-            var wr = new UnityWebRequest(url);
+            // Create a request to download the image from the given URL; it is disposed when the coroutine ends.
+            using var wr = new UnityWebRequest(url);
             // The true argument keeps the texture readable on the CPU.
             var texDl = new DownloadHandlerTexture(true);
 
@@ -282,10 +282,11 @@ namespace API
                     callbacks[i]?.Invoke(reqException, resHelper);
                 }
                 
-                startWatch.StopWatch(requestKey);
+                startWatch.StopWatch(currentRequest.Uri);
             });
 
-            Debug.Log($"RestClient - Url: {requestKey}");
+            // The key holds the request body, so only the URI is logged.
+            Debug.Log($"RestClient - Url: {currentRequest.Uri}");
         }
 
         public static RequestHelper CreateRequestHelper(EndPointCollection.APIEndPoints apiEndPoint,
@@ -381,9 +382,8 @@ namespace API
     public static class ObjectToDictionary
     {
         /// <summary>
-        /// Reads public instance fields only; properties are ignored. Values use ToString, so a
-        /// DateTime or float is formatted in the current culture. A null object gives an empty
-        /// dictionary.
+        /// Reads public instance fields only; properties are ignored. Values are formatted in the
+        /// invariant culture. A null object gives an empty dictionary.
         /// </summary>
         public static Dictionary<string, string> ConvertToDictionary(this object obj)
         {
@@ -405,7 +405,7 @@ namespace API
                 if (value != null)
                 {
                     // Add the field name and its value to the dictionary as strings
-                    dictionaryData[field.Name] = value.ToString();
+                    dictionaryData[field.Name] = Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture);
                 }
             }
 

@@ -24,7 +24,7 @@ namespace Utilities
             }
             set
             {
-                DateTime.MinValue.AddSeconds(value).AddMilliseconds(_nanoseconds / 1000000000f);
+                dateTime = DateTime.MinValue.AddSeconds(value).AddMilliseconds(_nanoseconds / 1000000f);
             }
         }
 
@@ -38,7 +38,7 @@ namespace Utilities
             }
             set
             {
-                DateTime.MinValue.AddSeconds(_seconds).AddMilliseconds(value / 1000000000f);
+                dateTime = DateTime.MinValue.AddSeconds(_seconds).AddMilliseconds(value / 1000000f);
             }
         }
 
@@ -156,12 +156,12 @@ namespace Utilities
         }
 
         /// <summary>
-        /// The first row is the header. Rows must be separated by CRLF. A row with more cells than
-        /// the header, or a repeated header name, throws.
+        /// The first row is the header. Rows must be separated by CRLF; a trailing line break adds no
+        /// row. A row with more cells than the header, or a repeated header name, throws.
         /// </summary>
         public static string TSVToJson(string tsv)
         {
-            var rows = tsv.Split("\r\n");
+            var rows = tsv.TrimEnd('\r', '\n').Split("\r\n");
             if (rows.Length == 0)
             {
                 return null;
