@@ -39,7 +39,8 @@ public class CategoryButtonUI : MonoBehaviour
             graphic.color = color;
         }
 
-        // Camera offset tracking.
-        CameraOffsetController.Instance?.MoveToPoints(Data.category);
+        // Camera offset tracking: only the selected category moves the camera.
+        if (isSelected)
+            CameraOffsetController.Instance?.MoveToPoints(Data.category);
     }
 }

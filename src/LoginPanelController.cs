@@ -169,9 +169,9 @@ public class LoginPanelController : MonoBehaviour
             Debug.Log($"Type: {account.Type}, Email: {account.Details.Email}");
         }
 
-        // Try to find email from any linked account
+        // Try to find email from any linked account; a wallet with none (e.g. WalletConnect) has no email
         var mainLinkedAccount = linkedAccounts.FirstOrDefault();
-        var email = mainLinkedAccount.Details.Email;
+        var email = mainLinkedAccount?.Details.Email;
 
         // Use wallet address for backend login, but store email for player identification
         Debug.Log($"Wallet address used for backend login: {walletAddress}");

@@ -27,11 +27,12 @@ public class MessageBoxPopup : MonoBehaviour
     public static MessageBoxPopupItem Show(string body, string title = "Notice")
     {
         // Reuses an inactive item; when every item is active, a copy of the first is created under
-        // this popup.
+        // this popup and pooled with the others.
         var item = Instance.items.FirstOrDefault(x => !x.gameObject.activeSelf);
         if(item == null)
         {
             item = Instantiate(Instance.items.First(), Instance.transform);
+            Instance.items.Add(item);
         }
         return item.Show(body, title);
     }

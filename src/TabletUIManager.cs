@@ -107,9 +107,8 @@ public class TabletUIManager : MonoBehaviour
 
     public void OpenProductsPanel(ProductsWebQuery queryObject = null)
     {
-        // Flips visibility instead of forcing it open, so calling it while the tablet is shown
-        // hides it.
-        this.tabletUIFollower.isTabletVisible = !this.tabletUIFollower.isTabletVisible;
+        // Shows the tablet whether or not it is already open.
+        this.tabletUIFollower.isTabletVisible = true;
         this.tabletUIFollower.ShowTablet(tabletUIFollower.isTabletVisible);
         OpenApplicationPanel(null);
         // Relies on productsPanel.SetInstance in Awake; it has no null check.

@@ -44,9 +44,9 @@ public class ViewPlayerProfileUIController : MonoBehaviour
                 GlobalGameManager.Instance.APICall.LoadSpriteFromUrl(player.PlayerProfilePictureUrl.ToString(),
                     sprite =>
                     {
-                        // The sprite arrives later from a coroutine, so the property is checked
-                        // again before use.
-                        if (friendProperty != null)
+                        // The sprite arrives later from a coroutine, so it is used only while this
+                        // player's card is still the one shown.
+                        if (friendProperty != null && currentActiveTargetPlayer == player)
                         {
                             friendProperty.SetProfileSprite(sprite);
                         }

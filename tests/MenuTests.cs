@@ -51,6 +51,18 @@ namespace Tests
         }
 
         [Fact]
+        public void WalletConnectLoginWithoutLinkedAccountsOpensTheWardrobe()
+        {
+            StartGame();
+            Get<LoginPanelController>("Canvas/LoginPanel").LoginWallet = LoginPanelController.LoginWalletType.WalletConnectWallet;
+
+            Run("click Canvas/LoginPanel/GoogleButton");
+
+            Assert.Equal("WardrobeScene", SceneManager.GetActiveScene().name);
+            Assert.Equal("1", GlobalGameManager.Instance.PlayerProperty.UserID);
+        }
+
+        [Fact]
         public void RefusedVerificationStaysOnTheMenuAndASecondClickStartsNothing()
         {
             StartGame();
@@ -131,8 +143,9 @@ namespace Tests
 
             MessageBoxPopup.Show("Working...").ShowAsLoadingPopup();
             Assert.False(Find(MessageBox + "/Buttons").activeSelf);
+            MessageBoxPopup.Show("Still working...").ShowAsLoadingPopup(); // every item busy: a copy
             MessageBoxPopup.HideLoadingPopups();
-            Assert.False(Find(MessageBox).activeSelf);
+            Assert.All(Find("MessageBoxCanvas/MessageBoxPopup").GetComponentsInChildren<MessageBoxPopupItem>(true), i => Assert.False(i.gameObject.activeSelf));
         }
     }
 }

@@ -31,8 +31,8 @@ namespace Tests
             Run($"click {T}LockScreen/UnlockButton");
             Assert.True(Active(T + "Menu") && !Active(T + "LockScreen"));
             Assert.Equal("Apps", TabletUIManager.Instance.ActiveScrollRect.name);
-            Run("click Canvas/SampleBoutiqueButton");
-            Run("click Canvas/SampleBoutiqueButton");
+            Run("click Canvas/SampleBoutiqueButton"); // the open tablet stays open on the products
+            Assert.True(Active(T) && Active(T + "ProductsApp"));
             Run($"click {T}HomeButton");
             Run($"click {T}Menu/Apps/Content/MapButton");
             Assert.True(Active(T + "MapApp") && !Active(T + "Menu") && !Active(T + "ProductsApp"));

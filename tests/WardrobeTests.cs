@@ -103,6 +103,9 @@ namespace Tests
             Run("click " + Outfit + "Categories/Category(Clone)[1]");
             Run("wait 1.2");
             Near(Find("CameraPoints/Eyes").transform.position, camera.position);
+            Get<CategoryButtonUI>(Outfit + "Categories/Category(Clone)[2]").SetSelected(false); // a deselected category stays put
+            Run("wait 1.2");
+            Near(Find("CameraPoints/Eyes").transform.position, camera.position);
 
             EngineHost.PointerOverUI = true;
             Run("drag 200 0");

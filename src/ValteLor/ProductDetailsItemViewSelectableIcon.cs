@@ -69,7 +69,9 @@ namespace ValteLor
             // Rebuild the layout now, since the texts above change size before the image arrives.
             RefreshUI();
 
-            // WebP needs its own loader; any URL containing ".webp" anywhere goes that way.
+            // WebP needs its own loader; any URL containing ".webp" anywhere goes that way. An earlier
+            // item's download is stopped so it cannot overwrite this one's image.
+            StopAllCoroutines();
             StartCoroutine(Data.imageUrl.Contains(".webp")
                 ? APIHelper.GetWebpImage(Data.imageUrl, SetImage, null)
                 : APIHelper.GetImage(Data.imageUrl, SetImage, null));

@@ -32,7 +32,8 @@ namespace ValteLor
         protected override void SetupVisuals()
         {
             // The download starts first, and base then shows the current Icon until SetImage
-            // replaces it.
+            // replaces it. An earlier item's download is stopped so it cannot overwrite this image.
+            StopAllCoroutines();
             StartCoroutine(Data.imageUrl.Contains(".webp")
                 ? APIHelper.GetWebpImage(Data.imageUrl, SetImage, null)
                 : APIHelper.GetImage(Data.imageUrl, SetImage, null));

@@ -50,6 +50,8 @@ namespace Thirdweb
         public Task<string> GetAddress() => Task.FromResult(key.GetPublicAddress());
         public Task<List<LinkedAccount>> GetLinkedAccounts()
         {
+            // An external (WalletConnect) wallet has no linked social or email account.
+            if (Provider == WalletProvider.WalletConnectWallet) return Task.FromResult(new List<LinkedAccount>());
             string type = AuthProvider == AuthProvider.Default ? "email" : AuthProvider.ToString().ToLowerInvariant();
             return Task.FromResult(new List<LinkedAccount>
             {
