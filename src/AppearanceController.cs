@@ -37,6 +37,9 @@ public class AppearanceController : NetworkBehaviour
     [Networked]
     private int TopId { get; set; }
 
+    [Networked]
+    public bool IsFemale { get; set; }
+
     public override void Spawned()
     {
         // Only the locally controlled avatar becomes Instance, so proxies of other players never
@@ -44,11 +47,11 @@ public class AppearanceController : NetworkBehaviour
         if (Object.HasInputAuthority)
         {
             Instance = this;
+            // The owner's saved gender is networked, so proxies pick the same provider.
+            IsFemale = GlobalGameManager.Instance.PlayerProperty.playerAppearance.gender == PlayerAppearance.Gender.female;
         }
        
-        // Reads the local player's saved gender even on proxies, so a remote avatar uses this
-        // machine's gender choice of provider.
-        SetCurrentAvatar(GlobalGameManager.Instance.PlayerProperty.playerAppearance.gender == PlayerAppearance.Gender.female);
+        SetCurrentAvatar(IsFemale);
 
         LoadSavedVisuals();
     }
@@ -168,7 +171,8 @@ public class AppearanceController : NetworkBehaviour
     {
         PlayerProperty playerProperty = GlobalGameManager.Instance?.PlayerProperty;
 
-        if (wardrobeData == null || playerProperty == null)
+        // Only the owner's avatar wears the saved outfit; other peers keep the networked ids.
+        if (wardrobeData == null || playerProperty == null || !Object.HasInputAuthority)
         {
             return;
         }
@@ -211,7 +215,8 @@ public class AppearanceController : NetworkBehaviour
     }
 
     /// <summary>
-    /// Unlike ApplyItem, this sends no RPC and does not check for a null provider.
+    /// Like ApplyItem, this also sends the id to the state authority; unlike it, this does not
+    /// check for a null provider.
     /// </summary>
     private void ApplyVisualImmediate(WardrobeItem item)
     {
@@ -220,16 +225,19 @@ public class AppearanceController : NetworkBehaviour
             case WardrobeItem.WardrobeCategory.SkinColor:
                 SkinId = item.ItemID;
                 currentProvider.ApplyMaterial(WardrobeItem.WardrobeCategory.SkinColor, item);
+                RPC_SetSkin(item.ItemID);
                 break;
 
             case WardrobeItem.WardrobeCategory.Eyes:
                 EyeId = item.ItemID;
                 currentProvider.ApplyMaterial(WardrobeItem.WardrobeCategory.Eyes, item);
+                RPC_SetEyes(item.ItemID);
                 break;
 
             case WardrobeItem.WardrobeCategory.Top:
                 TopId = item.ItemID;
                 currentProvider.ApplyMesh(WardrobeItem.WardrobeCategory.Top, item);
+                RPC_SetTop(item.ItemID);
                 break;
         }
     }

@@ -199,7 +199,8 @@ public class CharacterAnimationPropertyController : NetworkBehaviour
 
     void LateUpdate()
     {
-        if (net == null) return;
+        // Before the network object is spawned there is no authority to read.
+        if (net == null || Object == null) return;
 
         if (rightArmIKRig == null ||
             leftArmIKRig == null ||

@@ -40,13 +40,13 @@ public class GenderController : MonoBehaviour
         // Hands this controller to the UI, which applies whichever gender toggle is already on.
         GenderSelectionUI.Instance?.SetAvatarController(this);
 
-        // Without the wardrobe's toggles (in rooms) the saved gender picks the body.
+        // Without the wardrobe's toggles (in rooms) the avatar's networked gender picks the body.
         if (GenderSelectionUI.Instance == null)
         {
-            if (GlobalGameManager.Instance.PlayerProperty.playerAppearance.gender == PlayerAppearance.Gender.female)
-                SelectFemale();
+            if (appearanceController.IsFemale)
+                ApplyAvatar(femaleAvatar, maleAvatar);
             else
-                SelectMale();
+                ApplyAvatar(maleAvatar, femaleAvatar);
         }
     }
 

@@ -399,7 +399,9 @@ public class NetworkChatUI : MonoBehaviour
 
         UpdatePlaceholderVisual(true);
         UpdatePlaceholderText(true);
-        globalChatButton.SetUnread(false);
+        // Global messages count as read only while the global chat is the one shown.
+        if (activeChatId == GLOBAL_CHAT_ID)
+            globalChatButton.SetUnread(false);
     }
 
     public void UnfocusChatInput()

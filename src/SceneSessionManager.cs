@@ -36,6 +36,7 @@ public class SceneSessionManager : MonoBehaviour
         var sizeHandle = Addressables.GetDownloadSizeAsync("Scene/" + sceneName);
         long totalBytes = await sizeHandle.Task;
         Debug.Log($"[Scene Session Manager: LoadScene()] {sceneName} getDownloadSize: {totalBytes}");
+        Addressables.Release(sizeHandle);
 
         if (isOfflineSession == false)
         {

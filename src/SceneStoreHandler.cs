@@ -46,11 +46,13 @@ public class SceneStoreHandler : MonoBehaviour
             return;
         }
 
-        // 2) Collect unique roots of whitelisted objects
+        // 2) Collect unique roots of whitelisted objects (a kept object under another kept one stays
+        //    in its parent)
         var keepRoots = whitelisted
                         .Select(k => k.gameObject)
                         .Distinct()
                         .Where(go => go != null)
+                        .Where(go => go.transform.parent == null || go.transform.parent.GetComponentInParent<KeepThisGOController>() == null)
                         .ToList();
 
         // 3) Create a holder inside the additive scene to receive the kept roots

@@ -92,7 +92,13 @@ namespace Tests
         [Fact]
         public void CharacterAnimationFollowsTheRigAndShowsOnRemoteCopies()
         {
-            EnterRoom();
+            StartGame();
+            var errors = new System.Collections.Generic.List<string>();
+            Application.logMessageReceived += (m, s, t) => { if (t == LogType.Exception) errors.Add(m); };
+            Object.Instantiate(Prefabs.Player); // an avatar in a scene before any session spawns it
+            Run("frames 2");
+            Assert.Empty(errors);
+            Run("click Canvas/StartPanel/RoomButton");
             var anim = NetworkedPlayer.Local.GetComponentInChildren<CharacterAnimationPropertyController>();
             var net = anim.GetComponent<PlayerAnimationNetworkSync>();
             var rig = Find("Rigs/DesktopRig").transform;

@@ -1,4 +1,5 @@
 using System.Linq;
+using Fusion;
 using Fusion.XR.Shared.Rig;
 using UnityEngine;
 using UnityEngine.Animations.Rigging;
@@ -87,10 +88,18 @@ namespace Tests
             Assert.Contains("#8D5524", Body(Female));
             Assert.DoesNotContain("#8D5524", Body(Male));
 
+            FusionHost.Runner.SentRpcs.Clear();
             Run("click Canvas/Desktop/Confirm");
             Assert.Equal("RoomScene", SceneManager.GetActiveScene().name);
             Assert.True(Find(Female).activeSelf && !Find(Male).activeSelf);
             Assert.Contains("#8D5524", Body(Female));
+            Assert.Contains(FusionHost.Runner.SentRpcs, r => r.Method == "RPC_SetSkin" && (int)r.Args[0] == 103);
+
+            // Another player, male with no outfit chosen, keeps his own gender and outfit here.
+            var other = FusionHost.Runner.GetPlayerObject(FusionHost.JoinRemote(Example.Prefabs.Player)).transform;
+            Run("idle");
+            Assert.True(other.Find("Male").gameObject.activeSelf && !other.Find("Female").gameObject.activeSelf);
+            Assert.DoesNotContain("#8D5524", other.Find("Male/Body").GetComponent<Renderer>().HostDescribe());
         }
 
         [Fact]

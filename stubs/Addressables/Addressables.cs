@@ -131,5 +131,6 @@ namespace UnityEngine.AddressableAssets
         }
 
         public static AsyncOperationHandle<long> GetDownloadSizeAsync(object key) => Done("GetDownloadSize " + key, 0L);
+        public static void Release<T>(AsyncOperationHandle<T> handle) { if (handle.IsValid()) handle.m_op.released = true; }
     }
 }
