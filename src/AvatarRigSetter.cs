@@ -11,8 +11,6 @@ public class AvatarRigSetter : MonoBehaviour
     {
         RigBuilder[] rigs = GetComponentsInChildren<RigBuilder>(true);
 
-        var obj = WardrobeObjectSwitchController.Instance;
-
-        obj?.SetRig(rigs);
+        WardrobeObjectSwitchController.Instance?.SetRig(rigs);
     }
 }

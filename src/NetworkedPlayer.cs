@@ -260,17 +260,17 @@ public class NetworkedPlayer : NetworkBehaviour
         // row.
         if (!GlobalGameManager.Instance.ChatController.TryGetPlayer(
                 senderRef,
-                out NetworkedPlayer targetPlayer))
+                out NetworkedPlayer senderPlayer))
         {
             Debug.LogWarning($"Target player not found: {rpcTarget.PlayerId}");
             return;
         }
 
-        string senderProfileUrl = targetPlayer.PlayerProfilePictureUrl.ToString();
+        string senderProfileUrl = senderPlayer.PlayerProfilePictureUrl.ToString();
 
         NetworkChatUI.Instance?.ReceivePrivateMessage(
             chatId,
-            targetPlayer.UserID,
+            senderPlayer.UserID,
             senderRef,
             senderName,
             senderProfileUrl,

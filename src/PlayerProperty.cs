@@ -78,12 +78,12 @@ public class PlayerProperty : ScriptableObject
     }
 
     /// <summary>
-    /// Builds exactly minLength digits, each from 0 to 9.
+    /// Builds exactly length digits, each from 0 to 9.
     /// </summary>
-    private string GenerateRandomKey(int minLength)
+    private string GenerateRandomKey(int length)
     {
         string key = "";
-        for (int i = 0; i < minLength; i++)
+        for (int i = 0; i < length; i++)
         {
             key += System.Security.Cryptography.RandomNumberGenerator.GetInt32(0, 10).ToString();
         }

@@ -65,8 +65,7 @@ public class TabletSettingsController : MonoBehaviour
 
 
     /// <summary>
-    /// Order matters here: the device lists must be read before LoadSettings clamps the saved input
-    /// index against them, and LoadSettings must run before ApplyMicSettings and UpdateUI use the
+    /// Order matters here: LoadSettings must run before ApplyMicSettings and UpdateUI use the
     /// loaded values.
     /// </summary>
     void Start()
@@ -229,8 +228,7 @@ public class TabletSettingsController : MonoBehaviour
         
         // Setting isOn raises onValueChanged, which calls rigSelection to switch to the mode that
         // is already current.
-        bool state = GlobalGameManager.Instance.GameManager.IsVRMode;
-        vrModeToggle.isOn = state;
+        vrModeToggle.isOn = GlobalGameManager.Instance.GameManager.IsVRMode;
     }
 
     #endregion

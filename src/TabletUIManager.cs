@@ -66,8 +66,7 @@ public class TabletUIManager : MonoBehaviour
         lockscreenPanel.SetActive(!menuPanel.gameObject.activeInHierarchy);
 
         // Recomputed after the change, since scroll views only count when active in the hierarchy.
-        ScrollRect activeScrollRect = GetActiveScrollViewInChildren(menuPanel);
-        SetActiveScrollView(activeScrollRect);
+        SetActiveScrollView(GetActiveScrollViewInChildren(menuPanel));
     }
 
     /// <summary>
@@ -90,8 +89,7 @@ public class TabletUIManager : MonoBehaviour
         if (selectedPanel)
         {
             selectedPanel.SetActive(true);
-            ScrollRect activeScrollRect = GetActiveScrollViewInChildren(selectedPanel);
-            SetActiveScrollView(activeScrollRect);
+            SetActiveScrollView(GetActiveScrollViewInChildren(selectedPanel));
         }
     }
 

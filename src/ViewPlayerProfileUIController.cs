@@ -76,11 +76,11 @@ public class ViewPlayerProfileUIController : MonoBehaviour
             }
             else
             {
-                LoadFriends(APICall.FriendListType.Outgoing, userId, (bool outgoingIsFriend, APICall.FriendListType outgoingType) =>
+                LoadFriends(APICall.FriendListType.Outgoing, userId, (bool requestPending, APICall.FriendListType outgoingType) =>
                 {
                     // When a request is pending, neither button set is shown; when none is
                     // pending, the add set is shown.
-                    SetButtonControlState(outgoingIsFriend, APICall.FriendListType.Outgoing);                }
+                    SetButtonControlState(requestPending, APICall.FriendListType.Outgoing);                }
                 );
             }
         });

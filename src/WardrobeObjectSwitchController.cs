@@ -35,19 +35,19 @@ public class WardrobeObjectSwitchController : MonoBehaviour
 
     public void SetRig(UnityEngine.Animations.Rigging.RigBuilder[] avatarObjects)
     {
-        foreach (var gam in avatarObjects)
+        foreach (var rigBuilder in avatarObjects)
         {
-            if (gam == null || gam.layers == null || gam.layers.Count <= 0)
+            if (rigBuilder == null || rigBuilder.layers == null || rigBuilder.layers.Count <= 0)
             {
                 continue;
             }
 
             // RigLayer is a struct, so the changed copy must be written back into the list for it
             // to take effect.
-            var layer = gam.layers[0];
+            var layer = rigBuilder.layers[0];
             // The first rig layer is active only in headset play.
             layer.active = GlobalGameManager.Instance.GameManager.IsVRMode;
-            gam.layers[0] = layer;
+            rigBuilder.layers[0] = layer;
         }
     }
 }

@@ -52,7 +52,7 @@ public class DataTests : GameTest
         API.APIHelper.SaveObjectToFile(new Record { at = at, server = stamp, note = null, list = new() { 1 } }, "saves/record.json");
         Assert.Equal("{\"at\":\"2024-3-05-7-8-9\",\"server\":\"2024/03/05 07:08:09\",\"note\":null,\"list\":[1]}",
             File.ReadAllText(Path.Combine(DataPath, "saves", "record.json")));
-        var loaded = API.APIHelper.LoadObjectToFile<Record>("saves/record.json");
+        var loaded = API.APIHelper.LoadObjectFromFile<Record>("saves/record.json");
         Assert.Equal(("kept", at.AddMilliseconds(-250), at.AddMilliseconds(-250)), (loaded.note, loaded.at, (DateTime)loaded.server));
 
         PopulateObject("{\"note\":\"new\",\"at\":null}", loaded);

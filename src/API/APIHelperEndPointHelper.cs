@@ -140,13 +140,10 @@ namespace API
             ProductsWebQuery queryObject = null, Action<string> onFail = null, ProductsWebResponse overwriteToObject = null)
         {
             const EndPointCollection.APIEndPoints apiEndPoint = EndPointCollection.APIEndPoints.getProducts;
-            Action<APIResponse<ProductsWebResponse>> successful = onSuccessful;
-            Action<string> fail = onFail;
-            ProductsWebQuery query = queryObject;
             var headers = DefaultHeader;
             // There is no body, so the query object is the only input; the request's URI carries it
             // into the merge key.
-            ExecuteAPIRequest(apiEndPoint, null, successful, fail, query, overwriteToObject, null, headers);
+            ExecuteAPIRequest(apiEndPoint, null, onSuccessful, onFail, queryObject, overwriteToObject, null, headers);
         }
 
         // Function to save an object to a file
@@ -179,7 +176,7 @@ namespace API
         }
 
         // Function to load an object from a file
-        public static T LoadObjectToFile<T>(string fileName)
+        public static T LoadObjectFromFile<T>(string fileName)
         {
             return DeserializeObject<T>(LoadFile(fileName));
         }
@@ -187,7 +184,7 @@ namespace API
         public static string LoadFile(string fileName)
         {
             string filePath = Application.persistentDataPath + "/" + fileName;
-            // Throws if the file is missing; LoadObjectToFile does not catch this.
+            // Throws if the file is missing; LoadObjectFromFile does not catch this.
             return System.IO.File.ReadAllText(filePath);
         }
     }

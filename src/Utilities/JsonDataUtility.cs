@@ -34,7 +34,7 @@ namespace Utilities
             {
                 // The fractional part left after _seconds, scaled to nanoseconds: a 0.25 s
                 // remainder gives 250000000.
-                return (int)(((dateTime - DateTime.MinValue).TotalSeconds - (double)_seconds) * 1000000000f);
+                return (int)(((dateTime - DateTime.MinValue).TotalSeconds - _seconds) * 1000000000f);
             }
             set
             {

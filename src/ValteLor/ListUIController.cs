@@ -34,10 +34,10 @@ namespace ValteLor
         /// Replaces, not adds to, any earlier selection listener, and clears the previously spawned
         /// items first.
         /// </summary>
-        public virtual void Initialize(IEnumerable<TGameData> collection, Action<TItemViewSelectable> onSelectedAvatarUpdated = null)
+        public virtual void Initialize(IEnumerable<TGameData> collection, Action<TItemViewSelectable> onSelectedUpdated = null)
         {
             spawner.Clear();
-            OnSelectedUpdated = onSelectedAvatarUpdated;
+            OnSelectedUpdated = onSelectedUpdated;
 
             foreach (var data in collection)
             {

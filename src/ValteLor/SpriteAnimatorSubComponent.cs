@@ -7,7 +7,7 @@ namespace ValteLor
         [SerializeField] private SpriteRenderer spriteRenderer;
         [SerializeField] private float framesPerSecond = 15;
     
-        private int CurrentSkinIndex { get; set; }
+        private int CurrentFrameIndex { get; set; }
         private float Timer { get; set; }
     
         private Sprite[] Sprites => Data.Sprites;
@@ -24,8 +24,8 @@ namespace ValteLor
             // Subtracting keeps the leftover time, and at most one frame advances per Update. For
             // example, 15 fps gives about 0.067 s per frame.
             Timer -= frameDuration;
-            CurrentSkinIndex = (CurrentSkinIndex + 1) % Sprites.Length;
-            spriteRenderer.sprite = Sprites[CurrentSkinIndex];
+            CurrentFrameIndex = (CurrentFrameIndex + 1) % Sprites.Length;
+            spriteRenderer.sprite = Sprites[CurrentFrameIndex];
         }
     }
 }
