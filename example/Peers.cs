@@ -30,7 +30,7 @@ namespace Example
         {
             var peer = Peer(userId);
             FusionHost.DeliverRpc(peer, "RPC_SendGlobalMessage", peer.InputAuthority,
-                peer.InputAuthority, (string)peer.PlayerName, peer.PlayerProfilePictureUrl.ToString(), text);
+                peer.InputAuthority, peer.PlayerName, peer.PlayerProfilePictureUrl.ToString(), text);
         }
 
         /// <summary>The peer sends to me privately, under the chat id both of us compute from our two player ids.</summary>
@@ -39,7 +39,7 @@ namespace Example
             var peer = Peer(userId);
             string chatId = GlobalGameManager.Instance.ChatController.GetPrivateChatIdForLocal(peer.InputAuthority);
             FusionHost.DeliverRpc(peer, "RPC_SendPrivateMessage", peer.InputAuthority,
-                FusionHost.Runner.LocalPlayer, peer.InputAuthority, chatId, (string)peer.PlayerName, text);
+                FusionHost.Runner.LocalPlayer, peer.InputAuthority, chatId, peer.PlayerName, text);
         }
 
         /// <summary>The player clicks that player's avatar: the scene hands it to the friends app's profile card.</summary>

@@ -103,8 +103,7 @@ namespace Example
         /// <summary>WardrobeScene: dress the avatar.</summary>
         public static void Wardrobe()
         {
-            var camera = Add<Camera>("Main Camera");
-            camera.gameObject.tag = "MainCamera";
+            Add<Camera>("Main Camera").gameObject.tag = "MainCamera";
             Panel("Canvas").AddComponent<Canvas>();
             SessionStarter(Vector3.zero);
             WardrobeParts();

@@ -41,7 +41,7 @@ namespace Tests
             var prefab = EngineHost.MakePrefab("RemoteDayAndNight");
             prefab.AddComponent<NetworkObject>();
             prefab.AddComponent<DayAndNightController>();
-            var copy = FusionHost.SpawnRemote(FusionHost.JoinRemote((GameObject)null), prefab).GetComponent<DayAndNightController>();
+            var copy = FusionHost.SpawnRemote(FusionHost.JoinRemote(prefab: null), prefab).GetComponent<DayAndNightController>();
             Run("frames 30");
             Assert.Equal(0f, copy.TimeOfDay);
             copy.TimeOfDay = 0.5f; // noon from the owner

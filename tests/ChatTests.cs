@@ -177,7 +177,7 @@ namespace Tests
             Assert.Equal("Shutdown|Disconnected: PhotonCloudTimeout|BackToMenuButton", PanelState());
             Assert.True(Cursor.visible && Time.timeScale == 0f);
             Run($"click {Status}/BackToMenuButton");
-            Assert.Equal("GDPRScreenSceneVR", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+            Assert.Equal(Scenes.First, UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
         }
 
         [Fact]

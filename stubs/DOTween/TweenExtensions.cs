@@ -34,18 +34,18 @@ namespace DG.Tweening
 
     public static class ShortcutExtensions
     {
-        static Tweener T<TV>(object target, Func<TV> g, Action<TV> s, TV end, float d, Func<TV, TV, float, TV> lerp)
+        static Tweener To<TV>(object target, Func<TV> getter, Action<TV> setter, TV end, float duration, Func<TV, TV, float, TV> lerp)
         {
-            var t = DOTween.Add(new ValueTweener<TV>(g, s, end, d, lerp));
+            var t = DOTween.Add(new ValueTweener<TV>(getter, setter, end, duration, lerp));
             t.target = target;
             return t;
         }
-        static Tweener Axis(object target, Func<float> g, Action<float> s, float end, float d) => T(target, g, s, end, d, Lerp.Float);
+        static Tweener Axis(object target, Func<float> getter, Action<float> setter, float end, float duration) => To(target, getter, setter, end, duration, Lerp.Float);
 
-        public static Tweener DOMove(this Transform tr, Vector3 endValue, float duration, bool snapping = false) => T(tr, () => tr.position, v => tr.position = v, endValue, duration, Lerp.V3);
-        public static Tweener DORotateQuaternion(this Transform tr, Quaternion endValue, float duration) => T(tr, () => tr.rotation, v => tr.rotation = v, endValue, duration, Lerp.Rot);
+        public static Tweener DOMove(this Transform tr, Vector3 endValue, float duration, bool snapping = false) => To(tr, () => tr.position, v => tr.position = v, endValue, duration, Lerp.V3);
+        public static Tweener DORotateQuaternion(this Transform tr, Quaternion endValue, float duration) => To(tr, () => tr.rotation, v => tr.rotation = v, endValue, duration, Lerp.Rot);
 
-        public static Tweener DOAnchorPos(this RectTransform rt, Vector2 endValue, float duration, bool snapping = false) => T(rt, () => rt.anchoredPosition, v => rt.anchoredPosition = v, endValue, duration, Lerp.V2);
+        public static Tweener DOAnchorPos(this RectTransform rt, Vector2 endValue, float duration, bool snapping = false) => To(rt, () => rt.anchoredPosition, v => rt.anchoredPosition = v, endValue, duration, Lerp.V2);
         public static Tweener DOAnchorPosY(this RectTransform rt, float endValue, float duration, bool snapping = false) => Axis(rt, () => rt.anchoredPosition.y, v => { var p = rt.anchoredPosition; p.y = v; rt.anchoredPosition = p; }, endValue, duration);
 
 

@@ -51,7 +51,7 @@ namespace Fusion
                 Debug.LogWarning($"[Fusion] RPC {method} not sent: the local player is not one of its sources ({info.Attribute.Sources}).");
                 return false;
             }
-            PlayerRef? target = info.TargetIndex >= 0 ? (PlayerRef)args[info.TargetIndex] : (PlayerRef?)null;
+            PlayerRef? target = info.TargetIndex >= 0 ? (PlayerRef)args[info.TargetIndex] : null;
             bool isTarget = target.HasValue ? target.Value == local : Holds((int)info.Attribute.Targets, obj, local);
             bool run = isTarget && info.Attribute.InvokeLocal;
             runner.SentRpcs.Add(new SentRpc { Method = method, TargetPlayer = target, Args = args, InvokedLocally = run });

@@ -99,8 +99,7 @@ namespace Proyecto26
                 {
                     yield return req.SendWebRequest();
                     var response = new ResponseHelper(req);
-                    bool ok = req.result == UnityWebRequest.Result.Success;
-                    if (ok)
+                    if (req.result == UnityWebRequest.Result.Success)
                     {
                         string text = response.Text ?? "";
                         if (text.Length > 300) text = text.Substring(0, 300) + "...";

@@ -75,11 +75,7 @@ namespace Thirdweb.Unity
         public Task<SmartWallet> UpgradeToSmartWallet(IThirdwebWallet personalWallet, BigInteger chainId, SmartWalletOptions smartWalletOptions)
         {
             if (personalWallet is not LocalWallet local) throw new ArgumentException("Unknown wallet", nameof(personalWallet));
-            return Work(() =>
-            {
-                var smart = new SmartWallet(local, chainId, smartWalletOptions?.SponsorGas ?? false);
-                return smart;
-            });
+            return Work(() => new SmartWallet(local, chainId, smartWalletOptions?.SponsorGas ?? false));
         }
     }
 }

@@ -37,7 +37,7 @@ namespace UnityEngine
         }
         static bool IsNative(FieldInfo f) => f.DeclaringType.Assembly == StubAssembly && typeof(Object).IsAssignableFrom(f.DeclaringType);
 
-        sealed class Ctx { public readonly Dictionary<Object, Object> map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance as IEqualityComparer<Object>); }
+        sealed class Ctx { public readonly Dictionary<Object, Object> map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance); }
 
         static void CopyFields(object src, object dst, Ctx ctx, int depth)
         {
@@ -95,9 +95,7 @@ namespace UnityEngine
             var ctx = new Ctx();
             if (original is ScriptableObject so)
             {
-                var type = so.GetType();
-                var copy = ScriptableObject.CreateInstance(type, n => { ctx.map[so] = n; CopyFields(so, n, ctx, 0); n.name = so.name + "(Clone)"; });
-                return copy;
+                return ScriptableObject.CreateInstance(so.GetType(), n => { ctx.map[so] = n; CopyFields(so, n, ctx, 0); n.name = so.name + "(Clone)"; });
             }
             var src = original as GameObject ?? (original as Component)?.gameObject;
             if (src == null)

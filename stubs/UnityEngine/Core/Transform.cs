@@ -124,9 +124,9 @@ namespace UnityEngine
         }
         public void SetSizeWithCurrentAnchors(Axis axis, float size)
         {
-            var ps = ParentSize; var sd = sizeDelta; int i = (int)axis;
-            float span = i == 0 ? (anchorMax.x - anchorMin.x) * ps.x : (anchorMax.y - anchorMin.y) * ps.y;
-            if (i == 0) sd.x = size - span; else sd.y = size - span;
+            var ps = ParentSize; var sd = sizeDelta;
+            float span = axis == Axis.Horizontal ? (anchorMax.x - anchorMin.x) * ps.x : (anchorMax.y - anchorMin.y) * ps.y;
+            if (axis == Axis.Horizontal) sd.x = size - span; else sd.y = size - span;
             sizeDelta = sd;
         }
         public void GetWorldCorners(Vector3[] corners)

@@ -23,10 +23,10 @@ namespace UnityEngine.Events
         public float floatArgument;
         public int intArgument;
         public bool boolArgument;
-        public int argumentMode;
+        public PersistentListenerMode argumentMode;
         [NonSerialized] internal MethodInfo method;
 
-        internal object[] Args(object[] eventArgs) => (PersistentListenerMode)argumentMode switch
+        internal object[] Args(object[] eventArgs) => argumentMode switch
         {
             PersistentListenerMode.EventDefined => eventArgs,
             PersistentListenerMode.Void => null,
@@ -61,24 +61,24 @@ namespace UnityEngine.Events
             var c = new PersistentCall { target = target, methodName = methodName };
             switch (argument)
             {
-                case null: c.argumentMode = ArgTypes.Length > 0 && Resolve(target.GetType(), methodName, 0, null) != null ? 0 : 1; break;
-                case Object o: c.argumentMode = 2; c.objectArgument = o; break;
-                case int i: c.argumentMode = 3; c.intArgument = i; c.floatArgument = i; break;
-                case float f: c.argumentMode = 4; c.floatArgument = f; break;
-                case double d: c.argumentMode = 4; c.floatArgument = (float)d; break;
-                case string s: c.argumentMode = 5; c.stringArgument = s; break;
-                case bool b: c.argumentMode = 6; c.boolArgument = b; break;
+                case null: c.argumentMode = ArgTypes.Length > 0 && Resolve(target.GetType(), methodName, PersistentListenerMode.EventDefined, null) != null ? PersistentListenerMode.EventDefined : PersistentListenerMode.Void; break;
+                case Object o: c.argumentMode = PersistentListenerMode.Object; c.objectArgument = o; break;
+                case int i: c.argumentMode = PersistentListenerMode.Int; c.intArgument = i; c.floatArgument = i; break;
+                case float f: c.argumentMode = PersistentListenerMode.Float; c.floatArgument = f; break;
+                case double d: c.argumentMode = PersistentListenerMode.Float; c.floatArgument = (float)d; break;
+                case string s: c.argumentMode = PersistentListenerMode.String; c.stringArgument = s; break;
+                case bool b: c.argumentMode = PersistentListenerMode.Bool; c.boolArgument = b; break;
                 default: throw new ArgumentException("Unsupported persistent argument type " + argument.GetType().Name);
             }
-            if (c.argumentMode == 3 && Resolve(target.GetType(), methodName, 3, null) == null) c.argumentMode = 4;
+            if (c.argumentMode == PersistentListenerMode.Int && Resolve(target.GetType(), methodName, PersistentListenerMode.Int, null) == null) c.argumentMode = PersistentListenerMode.Float;
             c.method = Resolve(target.GetType(), methodName, c.argumentMode, c.objectArgument?.GetType())
                 ?? throw new MissingMethodException($"{target.GetType().Name} has no method '{methodName}' callable from {GetType().Name} with argument {argument ?? "(none)"}");
             Persistent.Add(c);
         }
 
-        private MethodInfo Resolve(Type type, string name, int mode, Type objType)
+        private MethodInfo Resolve(Type type, string name, PersistentListenerMode mode, Type objType)
         {
-            Type[] want = mode switch { 0 => ArgTypes, 1 => Type.EmptyTypes, 3 => new[] { typeof(int) }, 4 => new[] { typeof(float) }, 5 => new[] { typeof(string) }, 6 => new[] { typeof(bool) }, _ => null };
+            Type[] want = mode switch { PersistentListenerMode.EventDefined => ArgTypes, PersistentListenerMode.Void => Type.EmptyTypes, PersistentListenerMode.Int => new[] { typeof(int) }, PersistentListenerMode.Float => new[] { typeof(float) }, PersistentListenerMode.String => new[] { typeof(string) }, PersistentListenerMode.Bool => new[] { typeof(bool) }, _ => null };
             const BindingFlags flags = BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
             for (var t = type; t != null; t = t.BaseType)
                 foreach (var m in t.GetMethods(flags))
